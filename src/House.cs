@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class House : MonoBehaviour
+{
+
+    private Vector3 currPos;
+    public float ScrollingSpeed = 0.9f;
+    // Start is called before the first frame update
+    void Start()
+    {
+        currPos = transform.position;
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // The same frame-dependent drift as Cloud, using a speed that can be set per prefab.
+        currPos.Set(transform.position.x - Time.fixedDeltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
+        transform.position = currPos;
+        if (transform.position.x < -10)
+        {
+            Destroy(gameObject);
+        }
+    }
+}

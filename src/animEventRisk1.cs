@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Forwards animation events to StartMove1 and EndMove1 on the manager's mini6.
+/// </summary>
+public class animEventRisk1 : MonoBehaviour
+{
+    mini6 manager;
+    // Start is called before the first frame update
+    void Start()
+    {
+        manager = GameObject.Find("manager").GetComponent<mini6>();
+    }
+
+
+    public void StartMove()
+    {
+        manager.StartMove1();
+    }
+
+    public void EndMove()
+    {
+        manager.EndMove1();
+    }
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+/// <summary>
+/// Forwards animation events to StartMove2 and EndMove2 on the manager's mini6.
+/// </summary>
+public class animEventRisk2 : MonoBehaviour
+{
+    mini6 manager;
+    // Start is called before the first frame update
+    void Start()
+    {
+        manager = GameObject.Find("manager").GetComponent<mini6>();
+    }
+
+
+    public void StartMove()
+    {
+        manager.StartMove2();
+    }
+
+    public void EndMove()
+    {
+        manager.EndMove2();
+    }
+}

@@ -1,0 +1,49 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class leaderSlot : MonoBehaviour
+{
+
+    public Image bg;
+    public Text profileRank;
+    public Text profileXp;
+    public Text profileName;
+    public Image Icon;
+
+    // Use this for initialization
+    void Start()
+    {
+
+    }
+
+    public void setSlotConfig(int rank, int xp, string name, Sprite ico)
+    {
+        profileRank.text = rank.ToString();
+        profileXp.text = xp.ToString();
+        // A null name leaves the previous text in place.
+        if (name != null)
+        {
+            profileName.text = Fa.faConvert(name);
+        }
+        Icon.sprite = ico;
+
+        // Even ranks get grey; ranks 1 to 3 then override it with red, orange and yellow.
+        if (rank % 2 == 0)
+        {
+            bg.color = new Color(0.8f, 0.8f, 0.8f, 1);
+        }
+        if (rank == 1)
+        {
+            bg.color = Color.red;
+        }
+        if (rank == 2)
+        {
+            bg.color = new Color(1, 0.3f, 0, 1);
+        }
+
+        if (rank == 3)
+        {
+            bg.color = Color.yellow;
+        }
+    }
+}
