@@ -63,6 +63,13 @@ public class CharControllerMap : MonoBehaviour
     void Update()
     {
 
+        // A jump rises by velocity, which slows by 15 units per second each second.
+        if (velocity.y > 0)
+        {
+            character.Move(velocity * Time.deltaTime);
+            velocity.y -= 15 * Time.deltaTime;
+        }
+
         // Falls at a fixed 15 units per second and only moves sideways on the ground.
         if (!character.isGrounded)
         {

@@ -27,6 +27,12 @@ public class ReadyScript : MonoBehaviour
 	{
 		StartCoroutine(CameraShake());
 	}
+
+	// "DoShake" is what the map's and the well's scripts send to "Main Camera".
+	public void DoShake()
+	{
+		Shake();
+	}
 	System.Collections.IEnumerator CameraShake()
 	{
 		float elapsed = 0.0f;

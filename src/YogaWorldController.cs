@@ -434,7 +434,8 @@ public class YogaWorldController : MonoBehaviour
         }
         else
         {
-            // On a tie both characters celebrate. No end screen is invoked in this branch.
+            // On a tie both characters celebrate and the draw screen follows.
+            Invoke("Draw", 4f);
             leftPlayer.GetComponent<Animator>().SetInteger("win", 1);
             rightPlayer.GetComponent<Animator>().SetInteger("win", 1);
             yield return new WaitForSeconds(1.5f);
@@ -626,6 +627,7 @@ public class YogaWorldController : MonoBehaviour
 
     public void ItsNear()
     {
+        frameIsNear = true;
     }
 
     public void CollisionWithFrame()
@@ -1051,6 +1053,7 @@ public class YogaWorldController : MonoBehaviour
 
     void StartGame()
     {
+        CancelInvoke("StartGameAI");
         WaitImage.SetActive(false);
         SetupOnlineScene();
         SetupSprites(p1Index, p2Index);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Grants 400 Money at most once every requiredTime seconds, measured with
+/// Grants 400 coins at most once every requiredTime seconds, measured with
 /// ConvertDateTimeToSeconds.
 /// </summary>
 public class dailyMoney : MonoBehaviour
@@ -33,14 +33,14 @@ public class dailyMoney : MonoBehaviour
                 // The timer restarts from the claim time, not from when the prize became due.
                 PlayerPrefs.SetString("lastPrize", ""+ConvertDateTimeToSeconds(System.DateTime.Now));
 
-                PlayerPrefs.SetFloat("Money", PlayerPrefs.GetFloat("Money") + (400));
+                PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 400);
             }
         }
         else
         {
             Debug.Log(">>   " + PlayerPrefs.GetString("lastPrize"));
 
-            PlayerPrefs.SetFloat("Money", PlayerPrefs.GetFloat("Money") + (400));
+            PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 400);
 
            PlayerPrefs.SetString("lastPrize", ""+ ConvertDateTimeToSeconds(System.DateTime.Now));
         }  

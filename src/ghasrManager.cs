@@ -268,18 +268,18 @@ public class ghasrManager : MonoBehaviour
 
     public void BuyPower(int price)
     {
-        if (PlayerPrefs.GetInt("myCoins") >= price)
+        if (PlayerPrefs.GetInt("coins") >= price)
         {
-            PlayerPrefs.SetInt("myCoins", PlayerPrefs.GetInt("myCoins") - price);
-            coinText.text = "" + PlayerPrefs.GetInt("myCoins");
+            PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") - price);
+            coinText.text = "" + PlayerPrefs.GetInt("coins");
         }
     }
 
 
     public void SellPower(int price)
     {
-        PlayerPrefs.SetInt("myCoins", PlayerPrefs.GetInt("myCoins") + price);
-        coinText.text = "" + PlayerPrefs.GetInt("myCoins");
+        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + price);
+        coinText.text = "" + PlayerPrefs.GetInt("coins");
     }
 
     public void StartGame()
@@ -463,9 +463,9 @@ public class ghasrManager : MonoBehaviour
 
     public void GetCoin(int c)
     {
-        PlayerPrefs.SetInt("myCoins", PlayerPrefs.GetInt("myCoins") + c);
+        PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + c);
 
-        coinText.text = "" + PlayerPrefs.GetInt("myCoins");
+        coinText.text = "" + PlayerPrefs.GetInt("coins");
     }
 
     public void RefreshCoinUI()

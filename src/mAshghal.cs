@@ -339,6 +339,7 @@ public class mAshghal : MonoBehaviour
                                 SendEvent(dataArray);
                             else
                             {
+                                totalTurns++;
                                 StartCoroutine(StartMove1()); //player1 Move
                                 if (!p2Loose)
                                 {
@@ -450,8 +451,8 @@ public class mAshghal : MonoBehaviour
 				CheckCell1(3);
 				p1Moves.Clear();
 				logText.text = string.Empty;
-				// The game ends after 15 completed turns, counted by totalTurns, which only
-				// StartMove increments.
+				// The game ends after 15 completed turns, counted by totalTurns, which StartMove
+				// and the bot game's turns increment.
 				if (totalTurns < 15)
 				{
 					EnemyTurn(1);
@@ -824,6 +825,7 @@ public class mAshghal : MonoBehaviour
 
     void Restart()
     {
+        GameObject.Find("LoadingObject").SendMessage("LoadNextLevelWithName", Application.loadedLevelName);
     }
 
 	/// <summary>
@@ -848,11 +850,24 @@ public class mAshghal : MonoBehaviour
                 Debug.Log("ENEMY CATCH P1");
                 char1.gameObject.GetComponent<Animator>().CrossFade("die",0);
                 p1Loose = true;
+                // Against the bot, the bot plays its remaining turns alone.
+                if (isAI && !p2Loose)
+                    StartCoroutine(BotPlaysOn());
             }
             if (p1Loose && p2Loose)
                 EndGame();
         }
     }
+
+	IEnumerator BotPlaysOn()
+	{
+		while (!p2Loose && totalTurns < 15)
+		{
+			yield return new WaitForSeconds(4);
+			totalTurns++;
+			AiMove();
+		}
+	}
 
 	void Enemy2()
 	{

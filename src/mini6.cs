@@ -158,6 +158,7 @@ public class mini6 : MonoBehaviour
 
     void StartGame()
     {
+        CancelInvoke("StartGameAI");
         LogText.text = string.Empty;
         onlineGameStarted = true;
         OnlineMatchUI.SetActive(false);
@@ -1278,8 +1279,8 @@ public class mini6 : MonoBehaviour
         currentSoosi.GetComponent<MeshRenderer>().sortingOrder = Mathf.FloorToInt(-pos.y + 10);
     }
     /// <summary>
-    /// A departed opponent forfeits: their totals are zeroed and the round counter is set to 3 so
-    /// the next NextRound ends the match.
+    /// A departed opponent forfeits: their totals are zeroed and the round counter is set to 2 so
+    /// the next NextRound, which counts one more, ends the match.
     /// </summary>
     void EnemyLeft(string username)
     {
@@ -1289,14 +1290,14 @@ public class mini6 : MonoBehaviour
         {
             sumScore2 = 0;
             score2 = 0;
-            totalRounds = 3;
+            totalRounds = 2;
             EndGame();
         }
         else if (myTurn == 2)
         {
             sumScore1 = 0;
             score1 = 0;
-            totalRounds = 3;
+            totalRounds = 2;
             EndGame();
         }
     }

@@ -485,7 +485,10 @@ public class myBacktory : MonoBehaviour
         backtoryRealtimeGame.SendGameEvent("event", eventData);
     }
 
-    public void SendEventArray(Dictionary<string, string> data) { }
+    public void SendEventArray(Dictionary<string, string> data)
+    {
+        backtoryRealtimeGame.SendGameEvent("EventTransfer", data);
+    }
 
     private JsonSerializerSettings JsonnetSetting()
     {

@@ -22,7 +22,7 @@ public class popupDouble : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 100);
+            PlayerPrefs.SetInt("coins", PlayerPrefs.GetInt("coins") + 1000);
             prizeText.text = "+2000";
 
             
