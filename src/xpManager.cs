@@ -57,7 +57,7 @@ public class xpManager : MonoBehaviour
             // 385 - 135 = 250, a ratio of 0.26, so the bar is 78 of 300 wide.
             float XpFrame = xpNow - levelReqXp2[level-2];
             // The top level has no next threshold, so its bar is shown full.
-            float XpNeededFrame = level - 1 < levelReqXp2.Length ? levelReqXp2[level-1]-levelReqXp2[level-2] : Mathf.Max(XpFrame, 1);
+            float XpNeededFrame = level - 1 < levelReqXp2.Length ? levelReqXp2[level-1]-levelReqXp2[level-2] : System.Math.Max(XpFrame, 1);
             xpText.text = "" +XpFrame + " / " + XpNeededFrame;
 
             float ratio = (float)XpFrame /XpNeededFrame;
