@@ -1,9 +1,11 @@
 // Stand-in for the Unity engine's WWW and WWWForm: real HTTP with HttpClient in the background; not Unity's code.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -17,6 +19,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         static readonly HttpClient client = new HttpClient();
+        static int inFlight;
 
         volatile bool done;
         string err;
@@ -25,6 +28,27 @@ namespace UnityEngine
 
         // Host side (not Unity API): the address the request was actually sent to (null if none was).
         public string SentTo { get; private set; }
+
+        /// <summary>Host side (not Unity API): number of requests not answered yet.</summary>
+        public static int InFlight { get { return Volatile.Read(ref inFlight); } }
+
+        /// <summary>
+        /// Host side (not Unity API): frames run much faster than real time, so a test waits here (outside any
+        /// frame) until every request in flight is answered, then steps on. False when the timeout passed first.
+        /// </summary>
+        public static bool WaitForRequests(int timeoutMs = 10000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (InFlight > 0)
+            {
+                if (watch.ElapsedMilliseconds > timeoutMs)
+                {
+                    return false;
+                }
+                Thread.Sleep(1);
+            }
+            return true;
+        }
 
         public WWW(string url) : this(url, null, null)
         {
@@ -38,6 +62,7 @@ namespace UnityEngine
         {
             this.url = url;
             Dictionary<string, string> h = headers == null ? new Dictionary<string, string>() : new Dictionary<string, string>(headers);
+            Interlocked.Increment(ref inFlight);
             Task.Run(() => Send(url, postData, h));
         }
 
@@ -126,6 +151,7 @@ namespace UnityEngine
             finally
             {
                 done = true;
+                Interlocked.Decrement(ref inFlight);
             }
         }
 
