@@ -61,6 +61,8 @@ namespace UnityEngine
         public static void Step(float dt = 1f / 60f)
         {
             if (InStep) throw new InvalidOperationException("EngineHost.Step called from inside a frame");
+            // Frames run faster than real time; while a web request is out, each frame lasts at least 2 ms.
+            if (WWW.InFlight > 0) System.Threading.Thread.Sleep(2);
             InStep = true;
             try
             {
