@@ -210,8 +210,9 @@ namespace Backtory.Core.Public
                 r = BacktoryResponse<LeaderBoardResponse>.Fail(code, "no rank");
             else
             {
-                int from = Math.Max(0, index - count);
-                r = BacktoryResponse<LeaderBoardResponse>.Ok(Rows(BacktoryServer.Ranking(id).Skip(from).Take(index + count + 1 - from)));
+                // count neighbours, half above the user and the rest below: for 2, [0] above, [1] the user, [2] below.
+                int from = Math.Max(0, index - count / 2);
+                r = BacktoryResponse<LeaderBoardResponse>.Ok(Rows(BacktoryServer.Ranking(id).Skip(from).Take(index + count - count / 2 + 1 - from)));
             }
             BacktoryServer.Post(() => callback(r));
         }

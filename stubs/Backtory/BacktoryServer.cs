@@ -57,8 +57,7 @@ namespace Backtory.Core.Public
         class Seat { public string UserId; public string Username; public BacktoryRealtimeGame Game; public Rival Rival; }
         class Room { public BacktoryMatch Match; public List<Seat> Seats = new List<Seat>(); public bool Started; }
 
-        // Frames the wait is counted in (answers come through EngineHost.Later, one hop per frame; a frame is 1/60 s by default).
-        public const int FramesPerSecond = 60;
+        // How long the app's match request waits for a second participant (unscaled engine time).
         public static float MatchWaitSeconds = 10f;
 
         static int generation, lastId;
@@ -235,7 +234,7 @@ namespace Backtory.Core.Public
                 {
                     var list = new List<BacktoryMatchParticipant> { me.Participant };
                     Post(() => client.OnMatchmakingUpdate?.Invoke(list));
-                    Countdown(me, (int)Math.Ceiling(MatchWaitSeconds * FramesPerSecond));
+                    Countdown(me, Time.unscaledTime + MatchWaitSeconds);
                 }
                 return;
             }
@@ -262,12 +261,12 @@ namespace Backtory.Core.Public
             }
         }
 
-        static void Countdown(Waiter w, int framesLeft)
+        static void Countdown(Waiter w, float until)
         {
             Post(() =>
             {
                 if (!waiting.Contains(w)) return;
-                if (framesLeft > 0) { Countdown(w, framesLeft - 1); return; }
+                if (Time.unscaledTime < until) { Countdown(w, until); return; }
                 waiting.Remove(w);
                 w.Client.OnMatchNotFound?.Invoke("No match found in " + MatchWaitSeconds + " seconds");
             });
