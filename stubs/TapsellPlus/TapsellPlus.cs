@@ -114,7 +114,7 @@ namespace TapsellPlusSDK
             });
         }
 
-        public static void showAd(string zoneId, Action<string> onOpen, Action<string> onReward, Action<string> onClose, Action<TapsellError> onError)
+        public static void showAd(string zoneId, Action<string> onOpen, Action<string> onClose, Action<string> onReward, Action<TapsellError> onError)
         {
             string error = TakeError();
             if (error == null && !filled.Contains(zoneId ?? ""))
