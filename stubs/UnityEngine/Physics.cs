@@ -454,7 +454,14 @@ namespace UnityEngine
         public Vector2 velocity;
         public float gravityScale = 1f;
         public float mass = 1f;
-        public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
+        RigidbodyType2D type = RigidbodyType2D.Dynamic;
+
+        // A body made Static stops: its velocity is cleared.
+        public RigidbodyType2D bodyType
+        {
+            get { return type; }
+            set { type = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; }
+        }
 
         internal Vector2 pendingForce;
 
