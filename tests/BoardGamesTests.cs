@@ -22,7 +22,7 @@ public class BoardGamesTests
     }
 
     // Scene "m_risk": one lane of six tiles (rows = 0) the characters jump along from the right; column 0 ends a round.
-    class Risk
+    internal class Risk
     {
         public mini6 m;
         public GameObject endMenu, popup2X;
@@ -257,7 +257,7 @@ public class BoardGamesTests
     }
 
     // Scene "m_ashghal": a 12x5 board, player 1 on the left, player 2 on the right, an enemy walking its points.
-    class Dig
+    internal class Dig
     {
         public mAshghal m;
         public enemyMove enemy;

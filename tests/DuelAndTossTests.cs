@@ -29,7 +29,7 @@ public class DuelAndTossTests
         camera.AddComponent<Camera>().orthographic = true;
     }
 
-    static void Clean()
+    internal static void Clean()
     {
         SceneKit.Fresh();
         Duel_init.PL_Num = Duel_init.Separ = Duel_init.Neyze = Duel_init.Zereh = 0;
@@ -39,7 +39,7 @@ public class DuelAndTossTests
     }
 
     // Scene "Duel": duel.cs on "manager", Duel_Ctrl on "Controller" (its clips call StartRunAnim and Start_Fight).
-    class DuelScene
+    internal class DuelScene
     {
         public duel m;
         public Duel_Ctrl c;
@@ -156,7 +156,7 @@ public class DuelAndTossTests
         public TextMesh Right { get { return c.JoonMR.transform.GetChild(0).GetComponent<TextMesh>(); } }
     }
 
-    static DuelScene OpenDuel()
+    internal static DuelScene OpenDuel()
     {
         DuelScene d = new DuelScene();
         SceneKit.Open("Duel", d.Build);

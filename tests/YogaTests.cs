@@ -14,7 +14,7 @@ public class YogaTests
     const string Lost = "!ﻰﺘﺧﺎﺑ";
 
     // The objects of scene "Yoga", with the fields the inspector sets; Step plays the clips' events.
-    class Yoga
+    internal class Yoga
     {
         public YogaWorldController c;
         public GameObject[] lps = new GameObject[4], rps = new GameObject[4];
@@ -224,7 +224,7 @@ public class YogaTests
         public int Played(GameObject p, string clip) { return p.GetComponent<AudioSource>().OneShots.Count(a => a.name == clip); }
     }
 
-    static Yoga Match(int myChar, Func<int, int> pick)
+    internal static Yoga Match(int myChar, Func<int, int> pick)
     {
         myBacktory.myChar = myChar;
         myBacktory.isLogin = false;
