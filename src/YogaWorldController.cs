@@ -1088,6 +1088,10 @@ public class YogaWorldController : MonoBehaviour
     {
         if ((dataArray["type"].Equals("initialRandomValues")) && (myTurnNumber == 2))
         {
+            // Player 2 shows its items and pose buttons when the round's poses arrive, as player 1
+            // does when it draws them.
+            ItemsL.SetActive(true);
+            leftButtons.SetActive(true);
             trueLeftButtons[0] = int.Parse(dataArray["1"]);
             trueLeftButtons[1] = int.Parse(dataArray["2"]);
             trueLeftButtons[2] = int.Parse(dataArray["3"]);

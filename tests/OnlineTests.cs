@@ -188,8 +188,6 @@ public class OnlineTests
     {
         YogaTests.Yoga y = YogaTests.Match(0, s => s);
         y.Open();
-        // Only player 1's setup shows the pose buttons; for player 2 the scene must hold them shown.
-        y.c.leftButtons.SetActive(true);
         var rival = Online("yoga", true, y.c.backtoryManager = Backend());
         Assert.True(y.RunUntil(() => !y.c.WaitImage.activeSelf, 2));
         Animator wey = y.wey;
