@@ -169,7 +169,8 @@ public class duel : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Player 2 spins both images until the "random" event arrives, then shows player 1's values.
+	/// Player 2 spins both images until the "random" event arrives, then shows player 1's values
+	/// and takes its own as its fourth button's id.
 	/// </summary>
 	private IEnumerator RandomizeButton4p2Online()
 	{
@@ -193,6 +194,7 @@ public class duel : MonoBehaviour
 		{
 			button4Image.sprite = buttonSprites[p2random1];
 			button4Image2.sprite = buttonSprites[p2random2];
+			p2Buttons[3].GetComponent<duelButton>().id = p2random2;
 		}
 	}
 

@@ -230,6 +230,7 @@ public class OnlineTests
         EngineHost.Run(0.1f);
         Assert.Same(d.m.buttonSprites[1], d.m.button4Image.sprite);
         Assert.Same(d.m.buttonSprites[2], d.m.button4Image2.sprite);
+        Assert.Equal(2, d.m.p2Buttons[3].GetComponent<duelButton>().id);
         Assert.Same(d.m.avatarSprites[2], d.m.avatarImage1.sprite);
         Assert.Same(d.m.avatarSprites[1], d.m.avatarImage2.sprite);
 
