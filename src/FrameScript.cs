@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The frame of the pose match. An event of its "move" clip calls ItsNear when it reaches the
-/// character; when Break is set the frame breaks (its Animator) and Break is cleared.
+/// The frame of the pose match. Events of its "move" clip call ItsNear when it reaches the
+/// character and StartEvent when it touches it; both are handed on to the controller. When Break
+/// is set the frame breaks (its Animator) and Break is cleared.
 /// </summary>
 public class FrameScript : MonoBehaviour
 {
@@ -20,5 +21,10 @@ public class FrameScript : MonoBehaviour
     public void ItsNear()
     {
         FindObjectOfType<YogaWorldController>().ItsNear();
+    }
+
+    public void StartEvent()
+    {
+        FindObjectOfType<YogaWorldController>().StartEvent();
     }
 }

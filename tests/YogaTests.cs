@@ -182,7 +182,7 @@ public class YogaTests
             return a.TriggerHistory.Count(t => t == trigger);
         }
 
-        // One frame; then what the clips' events do: the pose shown, a frame's "move" reaching the character.
+        // One frame; then what the clips' events do: the pose shown, a frame's "move" reaching and touching the character.
         public void Step()
         {
             EngineHost.Step();
@@ -194,8 +194,8 @@ public class YogaTests
                 handled.TryGetValue(a, out int done);
                 if (!f.gameObject.activeInHierarchy || Count(a, "move") == done) continue;
                 handled[a] = done + 1;
-                f.ItsNear();
-                c.StartEvent();
+                f.gameObject.SendMessage("ItsNear");
+                f.gameObject.SendMessage("StartEvent");
             }
             // The buttons and items show on the frame after the "show" trigger.
             if (pick == null || Count(c.leftButtons.GetComponent<Animator>(), "show") == picked) return;
@@ -253,6 +253,7 @@ public class YogaTests
         Assert.Equal("9", y.Text(y.c.leftScoreP));
         Assert.Equal(9, y.Played(y.Left, "happy"));
         Assert.Equal(0, y.Hits(true));
+        Assert.Equal(0, y.Left.GetComponent<Animator>().TriggerHistory.Count(t => t == "rotate"));
         Assert.Equal(Won, y.c.endText.text);
         Assert.Equal("+1000", y.c.prizeText.text);
         Assert.Equal("+8", y.c.trophyText.text);
