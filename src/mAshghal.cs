@@ -451,8 +451,8 @@ public class mAshghal : MonoBehaviour
 				CheckCell1(3);
 				p1Moves.Clear();
 				logText.text = string.Empty;
-				// The game ends after 15 completed turns, counted by totalTurns, which StartMove
-				// and the bot game's turns increment.
+				// The game ends after 15 completed turns, counted by totalTurns, which StartMove,
+				// the bot game's turns and GetEventArray's online turns increment.
 				if (totalTurns < 15)
 				{
 					EnemyTurn(1);
@@ -1116,6 +1116,7 @@ public class mAshghal : MonoBehaviour
                 p2Inputs = string.Empty;
                 ResetInputUI();
 
+                totalTurns++;
                 StartCoroutine(StartMove1()); //player1 Move
                 StartCoroutine(StartMove2()); //player2 Move
             }
@@ -1134,6 +1135,7 @@ public class mAshghal : MonoBehaviour
                 p2Inputs = string.Empty;
                 ResetInputUI();
 
+                totalTurns++;
                 StartCoroutine(StartMove2()); //player2 Move
             }
             else if (inputCount == 1 && p2Loose)
@@ -1152,6 +1154,7 @@ public class mAshghal : MonoBehaviour
                 p2Inputs = string.Empty;
                 ResetInputUI();
 
+                totalTurns++;
                 StartCoroutine(StartMove1()); //player1 Move
             }
         }

@@ -183,6 +183,34 @@ public class OnlineTests
         Assert.Equal("ali WINS", d.m.endText.text);
     }
 
+    [Theory]
+    [InlineData(false, "ali WINS")]
+    [InlineData(true, "reza WINS")]
+    public void DiggingOnlineEndsAfterFifteenTurnsWithNobodyCaught(bool rivalFirst, string winner)
+    {
+        // Plain cells only, a gold next to player 1, and the enemy far from both players.
+        var d = new BoardGamesTests.Dig(new[] { new Vector2(0, -6), new Vector2(0, -5.5f) }, m =>
+        {
+            m.squares = Enumerable.Repeat(1, 60).ToArray();
+            UnityEngine.Object.Instantiate(m.goldPrefab, new Vector3(-4.2f, -1.9f, -1), Quaternion.identity);
+        });
+        var rival = Online("dig", rivalFirst, d.m.backtoryManager = Backend());
+        Assert.True(EngineHost.RunUntil(() => !d.m.OnlineMatchUI.activeSelf, 2));
+        string me = rivalFirst ? "2" : "1", them = rivalFirst ? "1" : "2";
+        if (rivalFirst) Transfer(rival, "type", "design", "value", string.Concat(Enumerable.Repeat("&9", 60)));
+        for (int turn = 1; turn <= 15; turn++)
+        {
+            foreach (string m in new[] { "R", "L", "R" }) d.m.ButtonOnline(m);
+            Assert.True(EngineHost.RunUntil(() => Got(rival, "input", me).Count == turn, 1));
+            Transfer(rival, "type", "input", "player", them, "inputString", "&R&L&R");
+            EngineHost.Run(4f);
+            Assert.Equal(turn, d.m.totalTurns);
+            Assert.Equal(turn == 15, d.m.endText.gameObject.activeSelf);
+        }
+        Assert.Equal("30", d.m.scoreText1.text);
+        Assert.Equal(winner, d.m.endText.text);
+    }
+
     [Fact]
     public void YogaAsPlayerTwoShowsPlayerOnesPosesWaitsForTheRivalsPicksAndIsJudged()
     {
