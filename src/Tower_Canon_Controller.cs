@@ -209,13 +209,14 @@ public class Tower_Canon_Controller : MonoBehaviour
     }
 
     /// <summary>
-    /// Hands play to the other tower: resets its base and arm to 318, puts the chicken on its arm,
-    /// and rebinds the preview that lives under that arm.
+    /// Hands play to the other tower: stops the chicken, resets the tower's base and arm to 318,
+    /// puts the chicken on its arm, and rebinds the preview that lives under that arm.
     /// </summary>
     public void ChangeTurn()
     {
         StaticVars.Player1 = !StaticVars.Player1;
         MorQ_Rigid.isKinematic = true;
+        MorQ_Rigid.velocity = new Vector2(0, 0);
         Morgh_Sc = Morgh.transform.localScale.y;
         if (StaticVars.Player1)
         {

@@ -494,6 +494,18 @@ public class DuelAndTossTests
         Assert.Equal(StaticVars.MorQ_Pos, rb.transform.localPosition);
         Assert.True(rb.isKinematic && rb.transform.localScale.x < 0);
         Assert.Equal(318, c.M2.GetChild(1).localRotation.eulerAngles.z, 2);
+
+        // Player 2 aims alike (its arm is mirrored): the chicken leaves up and right with that aim alone.
+        Vector3 at = rb.transform.position;
+        EngineHost.SetTouches(Touch(TouchPhase.Began, new Vector2(640 + at.x * 72, 360 + at.y * 72)));
+        EngineHost.Step();
+        EngineHost.SetTouches(Touch(TouchPhase.Moved, default(Vector2), new Vector2(-40, 20)));
+        EngineHost.Step();
+        EngineHost.SetTouches(Touch(TouchPhase.Ended));
+        EngineHost.Step();
+        Assert.Equal(-aim.x, rb.velocity.x, 2);
+        Assert.Equal(aim.y - 9.81f / 60, rb.velocity.y, 2);
+        Assert.True(c.Anim2.WasTriggered("fight"));
     }
 
     // The timing circle: Controller's clip events move the circle; the host sets the circle's scale as its clip would.
