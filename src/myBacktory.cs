@@ -278,12 +278,14 @@ public class myBacktory : MonoBehaviour
             FirstName = "Sample",
             LastName = "Player",
             Email = "sample.player@mail.example",
-            NewPassword = "123456",
-            NewUsername = "s_player",
+            NewPassword = passwordInput.text,
+            NewUsername = usernameInput.text,
         };
 
         BacktoryUser.CurrentUser.CompleteRegistrationInBackgrond(guestCompletionParam, completedUserResponse =>
         {
+            if (loadingPage)
+                loadingPage.SetActive(false);
             if (completedUserResponse.Successful)
             {
                 var completedUser = completedUserResponse.Body;
@@ -323,6 +325,8 @@ public class myBacktory : MonoBehaviour
             OnError = errMessage =>
             {
                 Debug.Log("Start realtime error!" + errMessage);
+                if (loadingPage)
+                    loadingPage.SetActive(false);
             }
         });
     }
@@ -524,7 +528,7 @@ public class myBacktory : MonoBehaviour
             else
             {
                 Debug.Log("AddUserToDb fail so rety");
-                AddUserToDb();
+                Invoke("AddUserToDb", 5f);
             }
         });
 

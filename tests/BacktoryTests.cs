@@ -172,6 +172,15 @@ public class BacktoryTests
         Frames(2);
         Assert.NotEqual(name, PlayerPrefs.GetString("myUsername"));
         Assert.Equal(20, PlayerPrefs.GetInt("coins"));
+
+        // The guest completes its account with the name and password typed on the register page.
+        b.usernameInput.text = "sara";
+        b.passwordInput.text = "pw9";
+        b.CompleteGuestRegistration();
+        Assert.True(b.loadingPage.activeSelf);
+        Frames(2);
+        Assert.False(b.loadingPage.activeSelf);
+        Assert.Equal("pw9", BacktoryServer.FindUser("sara").Password);
     }
 
     [Fact]
@@ -266,9 +275,13 @@ public class BacktoryTests
     }
 
     [Fact]
-    public void MatchmakingWithNoRivalStartsTheBotGame()
+    public void MatchmakingWithNoRivalStartsTheBotGameAndAFailedStartHidesTheLoadingPage()
     {
         myBacktory b = Scene("Duel");
+        b.ConnectToServer("duel");
+        Frames(2);
+        Assert.Contains(EngineHost.Logs, l => l.Contains("Start realtime error!"));
+        Assert.False(b.loadingPage.activeSelf);
         BacktoryServer.AddUser("ali", "pw");
         BacktoryServer.SetCurrentUser("ali");
         b.ConnectToServer("duel");
