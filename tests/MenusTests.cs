@@ -144,6 +144,7 @@ public class MenusTests
         share.ShareVideoLink(1);
         share.ShareIt("text");
         Assert.Contains(AndroidJavaObject.Calls, c => c.Member == "putExtra" && c.Args.Contains("video1\ntext"));
+        Assert.Contains(AndroidJavaObject.Calls, c => c.Member == "setType" && c.Args.Contains("text/plain"));
 
         AndroidJavaObject.Calls.Clear();
         share.ShareIt("again");
