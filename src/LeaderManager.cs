@@ -80,7 +80,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         headers.Add("Content-Type", "application/x-www-form-urlencoded");
         headers.Add("DeveloperToken", RSA_Key);
         headers.Add("GameToken", GameToken);
-        string url="http://api.bazibaaz.ir/api/v1/account/otp/game/login";
+        string url="https://api.bazibaaz.ir/api/v1/account/otp/game/login";
         WWWForm body = new WWWForm();
         body.AddField("MobileNumber",number);
         var www = new WWW(url,body.data,headers);
@@ -96,6 +96,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
                 loading.SetActive(false);
             }
              loadingIntro.SetActive(false);
+             loading.SetActive(false);
         }
 
         if(www.error!=null)
@@ -126,7 +127,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         headers.Add("Content-Type", "application/x-www-form-urlencoded");
         headers.Add("DeveloperToken", RSA_Key);
         headers.Add("GameToken", GameToken);
-        string url="http://api.bazibaaz.ir/api/account/registeruser";
+        string url="https://api.bazibaaz.ir/api/account/registeruser";
         WWWForm body = new WWWForm();
         body.AddField("MobileNumber",number);
         var www = new WWW(url,body.data,headers);
@@ -276,7 +277,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         headers.Add("Content-Type", "application/x-www-form-urlencoded");
         headers.Add("DeveloperToken", RSA_Key);
         headers.Add("GameToken", GameToken);
-        string url="http://api.bazibaaz.ir/api/v1/account/otp/game/verify";
+        string url="https://api.bazibaaz.ir/api/v1/account/otp/game/verify";
         WWWForm body = new WWWForm();
         body.AddField("MobileNumber",number);
         body.AddField("VerificationCode",code);
@@ -325,7 +326,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         headers.Add("Content-Type", "application/x-www-form-urlencoded");
         headers.Add("DeveloperToken", RSA_Key);
         headers.Add("GameToken", GameToken);
-        string url="http://lb.bazibaaz.ir/api/leaderboard/v1/game/score/submit";
+        string url="https://lb.bazibaaz.ir/api/leaderboard/v1/game/score/submit";
         
         var form = new WWWForm();
         form.AddField("UserId",PlayerPrefs.GetString("user"));
@@ -426,7 +427,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         headers.Add("Content-Type", "application/x-www-form-urlencoded");
         headers.Add("DeveloperToken", RSA_Key);
         headers.Add("GameToken", GameToken);
-        string url="http://lb.bazibaaz.ir/api/leaderboard/v1/game/score/get/top";
+        string url="https://lb.bazibaaz.ir/api/leaderboard/v1/game/score/get/top";
         var form = new WWWForm();
         form.AddField("UserId",PlayerPrefs.GetString("user"));
         form.AddField("LeaderboardId",currentLeaderId);
@@ -452,7 +453,7 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
                      S.score=A["data"]["scores"][i]["score"];
                      S.gamerTag=A["data"]["scores"][i]["gamerTag"];
                      S.profileURL=A["data"]["scores"][i]["profileImage"];
-                     if(S.userid!=null&&S.score!=null&&S.profileURL.Length>4)
+                     if(S.userid!=null&&S.score!=null&&S.profileURL!=null&&S.profileURL.Length>4)
                      {leaderInfo.Add(S);}
                 }
                 txt_MyRank.text=A["data"]["myPlace"]["rank"]["rank"];
