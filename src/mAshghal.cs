@@ -95,6 +95,7 @@ public class mAshghal : MonoBehaviour
     #region BackendVariables
 	string designString;
 	int designRnd;
+	int designTile;
     string[] designArray;
     bool onlineGameStarted;
     string playerName1, playerName2;
@@ -165,24 +166,25 @@ public class mAshghal : MonoBehaviour
 
 				if (myTurn == 1)
                 {
-                    // Range is 0 to 5; 0 and 4-5 swap in a random tile, 1-2 add trash, 3 adds
-                    // gold.
+                    // Range is 0 to 5; 0 and 4-5 swap in the random tile designTile, 1-2 add
+                    // trash, 3 adds gold. Both go out as "roll=tile".
                     designRnd = Random.Range(0, 6);
-                    designString += "&" + designRnd;
+                    designTile = Random.Range(0, 8);
+                    designString += "&" + designRnd + "=" + designTile;
                 }
 				if (myTurn == 2)
                 {
-                    // Only the roll is shared; the replacement tile for rolls 0, 4 and 5 is picked
-                    // locally with Random.Range, so those tile types can differ between the two
-                    // clients.
-                    designRnd = int.Parse(designArray[i + 1]);
+                    // The roll and the replacement tile are player 1's, so both boards match.
+                    string[] design = designArray[i + 1].Split("="[0]);
+                    designRnd = int.Parse(design[0]);
+                    designTile = int.Parse(design[1]);
                     Debug.Log(designArray[i + 1]);
                 }
 
 				if (designRnd == 0)
 				{
 					Destroy(cell);
-					GameObject cell1 = Instantiate(types[Random.Range(0, 8)], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
+					GameObject cell1 = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
 					cell1.name = "cell";
 				}
 				else if (designRnd == 1)
@@ -200,7 +202,7 @@ public class mAshghal : MonoBehaviour
 				else if (designRnd > 3)
 				{
 					Destroy(cell);
-					GameObject cell1 = Instantiate(types[Random.Range(0, 8)], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
+					GameObject cell1 = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
 					cell1.name = "cell";
 				}
 			}
@@ -242,6 +244,8 @@ public class mAshghal : MonoBehaviour
 	public void Button(string dir)
 	{
         click.Play();
+        if (turn == 3)
+            return;
         if (p1Loose && turn == 1)
 		{
 			logText.text += "  P2: ";
@@ -275,8 +279,6 @@ public class mAshghal : MonoBehaviour
 			}
 		}
 
-		// uiIndex is never bounded here, so more than six taps before ResetInputUI would index
-		// past inputUIs.
 		if(dir == "L")
         {
 			inputUIs[uiIndex].sprite = inputSprites[0];
@@ -478,16 +480,18 @@ public class mAshghal : MonoBehaviour
     }
 
 	/// <summary>
-	/// Moves the target one 1.2 cell step inside the board; the limits match the grid corners from
-	/// MakeLevel. Lerp in Update then slides the character there.
+	/// Moves the target one 1.2 cell step inside the board; the y limits match the grid corners from
+	/// MakeLevel, the x limits sit half a cell inside its outer columns (x = -6.6 and 6.6), so the
+	/// summed float steps neither stop short of them nor pass them. Lerp in Update then slides the
+	/// character there.
 	/// </summary>
 	void Move1(int id)
 	{
-        if (p1Moves[id] == "R" && char1Target.x < 6.6f)
+        if (p1Moves[id] == "R" && char1Target.x < 6f)
         {
             char1Target += new Vector2(1.2f, 0);
         }
-        else if (p1Moves[id] == "L" && char1Target.x > -5.4)
+        else if (p1Moves[id] == "L" && char1Target.x > -6f)
         {
             char1Target += new Vector2(-1.2f, 0);
         }
@@ -562,11 +566,11 @@ public class mAshghal : MonoBehaviour
 
 	void Move2(int id)
 	{
-        if (p2Moves[id] == "R" && char2Target.x < 6.6f)
+        if (p2Moves[id] == "R" && char2Target.x < 6f)
         {
             char2Target += new Vector2(1.2f, 0);
         }
-        else if (p2Moves[id] == "L" && char2Target.x > -5.4)
+        else if (p2Moves[id] == "L" && char2Target.x > -6f)
         {
             char2Target += new Vector2(-1.2f, 0);
         }
@@ -1029,10 +1033,11 @@ public class mAshghal : MonoBehaviour
                         powerButtonAnim2.CrossFade("notactived", 0);
                     }
                     powerButtonAnim2.gameObject.SetActive(false);
+                    // The hit block's world position is sent, so it is the same block on any screen.
                     Dictionary<string, string> dataArray = new Dictionary<string, string>()
                     {
                         {"type","power"},
-                        {"pos",""+Input.mousePosition.x + "&" + Input.mousePosition.y},
+                        {"pos",""+hit.transform.position.x + "&" + hit.transform.position.y},
                         {"powerType","breaker"},
                         {"player",myTurn.ToString()}
                     };
@@ -1188,7 +1193,7 @@ public class mAshghal : MonoBehaviour
                     string[] pos = dataArray["pos"].Split("&"[0]);
                     // float.Parse uses the current culture, so the sender and receiver must format
                     // decimals alike.
-                    Vector3 viPos = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), 0);
+                    Vector3 viPos = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), Camera.main.transform.position.z);
 
 					BreakBlock(viPos);
                 }
@@ -1200,7 +1205,8 @@ public class mAshghal : MonoBehaviour
     {
         Debug.Log("got break");
 		RaycastHit hit;
-        Ray ray = Camera.main.ScreenPointToRay(pos);
+        // A ray from the camera's plane straight into the board at the sender's block.
+        Ray ray = new Ray(pos, Vector3.forward);
         if (Physics.Raycast(ray, out hit))
         {
             Transform root = hit.transform;
@@ -1241,8 +1247,13 @@ public class mAshghal : MonoBehaviour
 
     public void OnEnable()
     {
-        // Every log line, from any thread, is written into LogText.
+        // Every log line, from any thread, is written into LogText while this is enabled.
         Application.logMessageReceivedThreaded += HandleLog;
+    }
+
+    public void OnDisable()
+    {
+        Application.logMessageReceivedThreaded -= HandleLog;
     }
 
     public void HandleLog(string logString, string stackTrace, LogType type)

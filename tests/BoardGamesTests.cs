@@ -354,6 +354,8 @@ public class BoardGamesTests
         EngineHost.Run(4.1f);
         Assert.False(old);
         Assert.Equal("m_ashghal", SceneManager.GetActiveScene().name);
+        Debug.Log("next match");
+        Assert.NotEqual("next match", old.LogText.text);
     }
 
     [Fact]
@@ -374,20 +376,26 @@ public class BoardGamesTests
     {
         Dig d = new Dig(new[] { Off, new Vector2(0, -5.5f) }, m =>
         {
-            UnityEngine.Object.Instantiate(m.goldPrefab, new Vector3(-4.2f, -1.9f, -1), Quaternion.identity);
+            UnityEngine.Object.Instantiate(m.goldPrefab, new Vector3(-6.6f, -1.9f, -1), Quaternion.identity);
             UnityEngine.Object.Instantiate(m.trashPrefab, new Vector3(6.6f, -1.9f, -1), Quaternion.identity);
         });
+        // Each player reaches the outer column (gold and trash) on the first turn and never walks past it.
         for (int turn = 1; turn <= 15; turn++)
         {
             foreach (string dir in new[] { "L", "R", "L" }) d.m.Button(dir);
             Assert.Equal(2, d.m.turn);
-            foreach (string dir in new[] { "R", "L", "R" }) d.m.Button(dir);
+            foreach (string dir in new[] { "L", "R", "R" }) d.m.Button(dir);
             Assert.Equal(3, d.m.turn);
-            if (turn < 15) Assert.True(EngineHost.RunUntil(() => d.m.turn == 1, 8));
+            // A tap while the moves run is refused.
+            d.m.Button("U");
+            if (turn == 15) break;
+            Assert.True(EngineHost.RunUntil(() => d.m.turn == 1, 8));
+            Assert.Equal("30", d.m.scoreText1.text);
         }
         Assert.True(EngineHost.RunUntil(() => d.m.endText.gameObject.activeSelf, 5));
         Assert.Equal("30", d.m.scoreText1.text);
         Assert.Equal("10", d.m.scoreText2.text);
+        Assert.Equal(6.6f, d.m.char2.position.x, 1);
         Assert.EndsWith("WINS", d.m.endText.text);
         Assert.Equal(15, d.m.totalTurns);
     }

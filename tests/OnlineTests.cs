@@ -143,17 +143,23 @@ public class OnlineTests
     public void DiggingAsPlayerTwoBuildsTheReceivedLevelPlaysMovesWhenBothArriveAndEndsWhenBothAreCaught()
     {
         Vector2 a = new Vector2(-5.4f, -0.7f), b = new Vector2(0.6f, -1.9f), c = new Vector2(-3f, -3.1f);
-        var d = new BoardGamesTests.Dig(new[] { new Vector2(0, -6), a, b, c });
+        var d = new BoardGamesTests.Dig(new[] { new Vector2(0, -6), a, b, c }, m => m.types = m.types.Select(t =>
+        {
+            GameObject type = EngineHost.NewPrefab("cell", typeof(SpriteRenderer), typeof(BoxCollider));
+            type.GetComponent<SpriteRenderer>().sprite = new Sprite();
+            return type;
+        }).ToArray());
         var rival = Online("dig", true, d.m.backtoryManager = Backend());
         Assert.True(EngineHost.RunUntil(() => !d.m.OnlineMatchUI.activeSelf, 2));
-        // Player 1's level: plain cells but a gold at square 47 and a trash at 48, next to player 2.
-        string level = string.Concat(Enumerable.Range(0, 60).Select(i => i == 47 ? "&3" : i == 48 ? "&1" : "&5"));
+        // Player 1's level: its tile 2 in place of each cell but a gold at square 47 and a trash at 48, next to player 2.
+        string level = string.Concat(Enumerable.Range(0, 60).Select(i => i == 47 ? "&3=0" : i == 48 ? "&1=0" : "&5=2"));
         Transfer(rival, "type", "design", "value", level);
         EngineHost.Step();
         EngineHost.Step();
         Assert.Single(GameObject.FindGameObjectsWithTag("gold"));
         Assert.Single(GameObject.FindGameObjectsWithTag("trash"));
         Assert.Equal(60, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(s => s.name == "cell"));
+        Assert.Equal(58, UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Count(s => s.sprite == d.m.types[2].GetComponent<SpriteRenderer>().sprite));
 
         // Round 1: the rival's shield takes the enemy's catch; player 2 digs the gold and the trash.
         Transfer(rival, "type", "power", "powerType", "shield", "player", "1");
