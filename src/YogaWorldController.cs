@@ -500,25 +500,27 @@ public class YogaWorldController : MonoBehaviour
     }
 
     /// <summary>
-    /// Plays the three left poses again with 4.5 s gaps, hiding the pick buttons until it finishes.
+    /// Plays the local side's three poses again with 4.5 s gaps, in its own palette as
+    /// posShowAnimation does, hiding the pick buttons until it finishes.
     /// </summary>
     IEnumerator replayItem(int turn)
     {
         lockThread = true;
         leftButtons.GetComponent<Animator>().SetTrigger("hide");
         Sprite[] PosSprites;
-        if (p1Index == 0)
+        int charIndex = (turn == 1) ? p1Index : p2Index;
+        if (charIndex == 0)
             PosSprites = PosSpritesStroke1;
-        else if (p1Index == 1)
+        else if (charIndex == 1)
             PosSprites = PosSpritesStroke2;
-        else if (p1Index == 2)
+        else if (charIndex == 2)
             PosSprites = PosSpritesStroke3;
         else
             PosSprites = PosSpritesStroke4;
         int type, i;
         for (i = 0; i < 3; i++)
         {
-            type = trueLeftButtons[i];
+            type = (turn == 1) ? trueLeftButtons[i] : trueRightButtons[i];
             Pos.GetComponent<SpriteRenderer>().sprite = PosSprites[type - 1];
             if (myTurnNumber == 1)
             {
@@ -1152,6 +1154,11 @@ public class YogaWorldController : MonoBehaviour
         Invoke("StartGameAI", Random.Range(8, 15));
     }
 
+    public void OnDisable()
+    {
+        Application.logMessageReceivedThreaded -= HandleLog;
+    }
+
     public void HandleLog(string logString, string stackTrace, LogType type)
     {
     }
@@ -1316,8 +1323,7 @@ public class YogaWorldController : MonoBehaviour
         }
 
         FindObjectOfType<api>().TrySubmitScore();
-        // The analytics event reports 100 coins while 1000 are added above.
-        GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "coin", 100, "win", "aroosi");
+        GameAnalytics.NewResourceEvent(GAResourceFlowType.Source, "coin", 1000, "win", "aroosi");
         GameAnalytics.NewDesignEvent("result:win:raghs");
     }
 

@@ -225,13 +225,16 @@ public class OnlineTests
         var rival = Online("yoga", true, y.c.backtoryManager = Backend());
         Assert.True(y.RunUntil(() => !y.c.WaitImage.activeSelf, 2));
         Animator wey = y.wey;
+        // In round 3 the replay item shows player 2's own poses again, in its own palette.
+        Sprite own = null;
+        y.beforePicks = () => { if (y.Rounds == 3) { own = y.pos.GetComponent<SpriteRenderer>().sprite; y.replay.Press(); } };
         for (int round = 1; round <= 3; round++)
         {
             // Left poses 2,3,1 and right poses 1,2,3 (the local player's).
             Transfer(rival, "type", "initialRandomValues", "1", "2", "2", "3", "3", "1", "4", "1", "5", "2", "6", "3");
             Assert.True(y.RunUntil(() => Got(rival, "selectedValues").Count == round, 60));
             Assert.Equal(D("type", "selectedValues", "player", "2", "1", "1", "2", "2", "3", "3"), Got(rival, "selectedValues").Last());
-            Assert.Equal(new[] { 1, 2, 3 }, y.shown.Skip(3 * (round - 1)));
+            Assert.Equal(round < 3 ? new[] { 1, 2, 3 } : new[] { 1, 2, 3, 1, 2, 3 }, y.shown.Skip(3 * (round - 1)));
             // Nothing is judged until the rival's picks arrive.
             y.RunUntil(() => false, 3);
             Assert.Equal(6 * (round - 1), wey.TriggerHistory.Count(t => t == "hit"));
@@ -244,6 +247,7 @@ public class OnlineTests
         Assert.Equal("3", y.Text(y.c.leftScoreP));
         Assert.Equal("9", y.Text(y.c.rightScoreP));
         Assert.Equal(6, y.Hits(true));
+        Assert.Same(own, y.pos.GetComponent<SpriteRenderer>().sprite);
         Assert.Equal("!ﻯﺩﺮﺑ", y.c.endText.text);
         Assert.Equal("reza", y.c.p1NameUI.text);
         Assert.Equal("ali", y.c.p2NameUI.text);
