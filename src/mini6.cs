@@ -637,6 +637,7 @@ public class mini6 : MonoBehaviour
                 p2Cancel = true;
                 if (p2HasPower2)
                 {
+                    p2HasPower2 = false;
                     // Here power2 leaves player 2 with a fifth of player 1's round score, rounded
                     // down, for example score1 = 17 gives 3, and not with a saved value as it does
                     // for player 1.
@@ -1144,8 +1145,8 @@ public class mini6 : MonoBehaviour
             }
             else
             {
-                audioP2.clip = sekkeSfx[charNum1];
-                audioP2.Play();
+                audioP1.clip = sekkeSfx[charNum1];
+                audioP1.Play();
             }
         }
     }

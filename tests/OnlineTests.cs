@@ -122,11 +122,22 @@ public class OnlineTests
 
         Transfer(rival, "type", "char", "char", "1", "player", "2");
         Assert.True(r.Until(() => r.m.chars2[1].activeSelf, 1));
-        GameObject five = r.Tile(5);
-        EngineHost.Tap(five);
-        Event(rival, "pos", Pos(2, five));
-        Assert.True(r.Until(() => At(r.m.char1Transform, five.transform.position) && At(r.m.char2Transform, five.transform.position) && !r.m.canMove, 6));
-        Assert.Equal("6", r.m.scoreText2.text);
+        // The rival's insurance keeps a fifth of player 1's 6 points on its first trap fall only.
+        Transfer(rival, "type", "power2", "player", "2");
+        for (int round = 1; round <= 2; round++)
+        {
+            Assert.True(r.Until(() => Got(rival, "design", null).Count == round && r.m.char1Transform.position.x == 5, 30));
+            GameObject five = r.Tile(5);
+            EngineHost.Tap(five);
+            Event(rival, "pos", Pos(2, five));
+            Assert.True(r.Until(() => At(r.m.char1Transform, five.transform.position) && At(r.m.char2Transform, five.transform.position) && !r.m.canMove, 6));
+            Assert.Equal(round == 1 ? "6" : "7", r.m.scoreText2.text);
+            r.m.CancelTurn();
+            Assert.True(r.Until(() => Got(rival, "cancel", "1").Count == round, 1));
+            Event(rival, "pos", Pos(2, r.Tile(4)));
+            Assert.True(r.Until(() => r.m.char2Animator.CurrentState == "gire_temsa", 6));
+            Assert.Equal("1", r.m.scoreText2.text);
+        }
 
         rival.Leave();
         Assert.True(r.Until(() => r.m.playerLeftUI.activeSelf, 1));
