@@ -608,7 +608,8 @@ public class myBacktory : MonoBehaviour
 
         backtoryLeaderBoard.GetPlayersAroundMeInBackground(2, leaderboardResponse =>
         {
-            if (leaderboardResponse.Successful)
+            // At the top or the bottom of the board one side has nobody, and fewer than three come back.
+            if (leaderboardResponse.Successful && leaderboardResponse.Body.UsersProfile.Count > 2)
             {
                 var firstUserInfo = leaderboardResponse.Body.UsersProfile[0];
                 var secondUserInfo = leaderboardResponse.Body.UsersProfile[2];
