@@ -17,9 +17,7 @@ public class Cloud : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // fixedDeltaTime is used inside Update, so the drift is per frame rather than per second
-        // and depends on the frame rate.
-        currPos.Set(transform.position.x - Time.fixedDeltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
+        currPos.Set(transform.position.x - Time.deltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
         transform.position = currPos;
         // Scrolled objects are destroyed once they pass x = -10.
         if (transform.position.x < -10)

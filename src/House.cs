@@ -14,8 +14,8 @@ public class House : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The same frame-dependent drift as Cloud, using a speed that can be set per prefab.
-        currPos.Set(transform.position.x - Time.fixedDeltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
+        // The same drift as Cloud, using a speed that can be set per prefab.
+        currPos.Set(transform.position.x - Time.deltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
         transform.position = currPos;
         if (transform.position.x < -10)
         {

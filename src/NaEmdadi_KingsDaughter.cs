@@ -57,6 +57,7 @@ public class NaEmdadi_KingsDaughter : MonoBehaviour
             }       
             while (hit.collider != null)
             {
+                hit = Physics2D.Raycast(transform.position, Vector2.right, 1.4f, hitLayer);
                 yield return null;
             }
             yield return null;

@@ -82,10 +82,10 @@ public class NaEmdadi_bot : MonoBehaviour
                     flower.GetComponent<Animator>().SetTrigger("jump");
                 }
             }       
-            // hit is only assigned inside the first loop, so this loop has nothing that changes
-            // it.
+            // The ray is cast again at the longest look-ahead until the obstacle has passed.
             while (hit.collider != null)
             {
+                hit = Physics2D.Raycast(transform.position, Vector2.right, 2f, hitLayer);
                 yield return null;
             }
             yield return null;
@@ -102,7 +102,7 @@ public class NaEmdadi_bot : MonoBehaviour
                 // during a jump, crouch or damage.
                 if (botAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == idleAnimHash)
                 {
-                    transform.position += Vector3.right * Time.deltaTime * 7f;
+                    transform.position += Vector3.right * Time.fixedDeltaTime * 7f;
                 }
                 // The pause between steps is picked at random from 0.1, 0.2 and 0.3 seconds.
                 yield return wfss[Random.Range(0, 3)];

@@ -49,7 +49,7 @@ public class NaEmdadi_player : MonoBehaviour
                     // nothing.
                     if (playerAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == idleAnimHash)
                     {
-                        transform.position += Vector3.right * Time.deltaTime * SpeedRate;
+                        transform.position += Vector3.right * Time.fixedDeltaTime * SpeedRate;
                     }
                 }
                 else if (secondClick.y - firstClick.y > Screen.height / 4)

@@ -17,9 +17,9 @@ public class Obstacle : MonoBehaviour
     {
         if (!stopMoving)
         {
-            // The same frame-dependent drift as the other scrollers; Stop freezes the movement but
-            // the x < -10 cleanup still runs.
-            currPos.Set(transform.position.x - Time.fixedDeltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
+            // The same drift as the other scrollers; Stop freezes the movement but the x < -10
+            // cleanup still runs.
+            currPos.Set(transform.position.x - Time.deltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
             transform.position = currPos;
         }
         if (transform.position.x < -10)

@@ -38,7 +38,7 @@ public class SpriteScroller : MonoBehaviour
     {
         if (!finished)
         {
-            currPos.Set(transform.position.x - Time.fixedDeltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
+            currPos.Set(transform.position.x - Time.deltaTime * ScrollingSpeed, transform.position.y, transform.position.z);
             transform.position = currPos;
         }
     }

@@ -403,7 +403,9 @@ public class RacesTests
     public void ATwoLaneRaceTappedAheadOfTheBotIsWonAtTheFinishLine()
     {
         Lanes l = new Lanes(14f);
+        float ground = GameObject.Find("ground").transform.position.x;
         l.Run(1.9f);
+        Assert.InRange(ground - GameObject.Find("ground").transform.position.x, 1.89f, 1.93f);  // 1 unit a second
         Assert.False(l.ready.WasTriggered("ready"));
         Assert.True(l.player.transform.position.x < -5.9f);
         l.Run(1.5f);
@@ -473,6 +475,15 @@ public class RacesTests
                 l.bot.flower.GetComponent<Animator>().TriggerHistory.FirstOrDefault() };
             Assert.Equal(new[] { moves[i], moves[i], moves[i] }, seen);
         }
+
+        // Once the stone has passed, the next obstacle is seen.
+        Lanes k = new Lanes(100f);
+        UnityEngine.Object.Instantiate(Lanes.Obstacle("Stone"), new Vector3(-4.7f, -3.75f, -4f), Quaternion.identity);
+        k.Run(3.5f);
+        UnityEngine.Object.Instantiate(k.obstacles[0], new Vector3(-4.7f, -3.75f, -4f), Quaternion.identity);
+        k.Run(1f);
+        Assert.Contains("crouch", k.botAnim.TriggerHistory);
+        Assert.Contains("crouch", k.daughterAnim.TriggerHistory);
     }
 
     [Fact]
