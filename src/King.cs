@@ -162,7 +162,7 @@ public class King : MonoBehaviour
     IEnumerator ItemBlindKing()
     {
         _audio.Stop();
-        StopCoroutine(SM);
+        if (SM != null) StopCoroutine(SM);
         bool switch1 = false;
         waitForBlindItem = true;
 
@@ -197,7 +197,7 @@ public class King : MonoBehaviour
             if(kingTurn == KingTurn.isTurningLeft && piazKhoriController.playerStatus() == PiazKhor.playerState.isEating && ! piazKhoriController.blindKing)
             {
                 // Skips punishing again while the angry state is already playing.
-                if (kingAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash != angryAnimHash)
+                if (kingAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash != angryAnimHash)
                 {
                     leftDamage.SetActive(true);
                     piazKhoriController.player.canClick = false;
@@ -209,7 +209,7 @@ public class King : MonoBehaviour
                     _audio.loop = false;
                     _audio.PlayDelayed(.4f);
                     piazKhoriController.player.StopAudio();
-                    StopCoroutine(SM);
+                    if (SM != null) StopCoroutine(SM);
                     // The player stays unable to click for four seconds; the bot branch has no
                     // click lock.
                     yield return wfs2;
@@ -218,7 +218,7 @@ public class King : MonoBehaviour
             }
             else if(kingTurn == KingTurn.isTurningRight && piazKhoriController.botStatus() == PiazKhorBot.playerState.isEating)
             {
-                if (kingAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash != angryAnimHash)
+                if (kingAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash != angryAnimHash)
                 {
                     Debug.Log(piazKhoriController.botStatus());
                     rightDamage.SetActive(true);
@@ -230,7 +230,7 @@ public class King : MonoBehaviour
                     _audio.clip = _audios[7];
                     _audio.loop = false;
                     _audio.PlayDelayed(.4f);
-                    StopCoroutine(SM);
+                    if (SM != null) StopCoroutine(SM);
                     yield return wfs2;
                 }
             }

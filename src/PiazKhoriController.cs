@@ -247,9 +247,8 @@ private bool matchEnded;
 		else
 		{	rightScore.text = (int.Parse(rightScore.text) - 10).ToString();
 			bot.HitSound();
-		
+			bot.idle();
 			if(int.Parse(rightScore.text) < 0){
-				bot.idle();
 				
 				rightScore.text = "0";
 			}
@@ -324,7 +323,7 @@ private bool matchEnded;
 		
 		FindObjectOfType<api>().TrySubmitScore();
 
-		GameAnalytics.NewResourceEvent(GAResourceFlowType.Source,"coin",100,"win","piaz");
+		GameAnalytics.NewResourceEvent(GAResourceFlowType.Source,"coin",1000,"win","piaz");
 
 		GameAnalytics.NewDesignEvent("result:win:piaz");
 	}
@@ -595,7 +594,8 @@ private bool matchEnded;
 	public void BlindItem(){
 		blindKing = true;
 		SmokeLeft.SetActive(true);
-		player.canClick = true;
+		Invoke("CanClick",0.5f);
+		player.canClick = false;
 		king.blindKing();
 		StartCoroutine(enum2());
 

@@ -240,7 +240,13 @@ public class BotGamesOneTests
     public void KingPunishesThePlayerEatingInHisSightWithTenPointsAndAFourSecondLock()
     {
         PiazKhoriController c = StartPiaz(false);
+        c.king.transform.localScale = new Vector3(-.45f, .45f, 1f);    // he faces the bot at first
         Get<GameObject>(c, "ready").GetComponent<ReadyScript>().StartGame();
+        WaitKing(c, King.KingTurn.isTurningLeft);
+        c.player.eat();                                     // caught before any turn sound has started
+        RunPiaz(c, 0.1f);
+        Assert.True(c.king.leftDamage.activeSelf);
+        Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("coroutine is null"));
         WaitKing(c, King.KingTurn.isTurningRight);
         string botScore = c.rightScore.text;
         for (int i = 0; i < 15; i++) { EngineHost.MouseUp(0); KingFrame(c.king); }
@@ -270,6 +276,12 @@ public class BotGamesOneTests
     {
         PiazKhoriController c = StartPiaz(false);
         Get<GameObject>(c, "ready").GetComponent<ReadyScript>().StartGame();
+        c.BlindItem();
+        EngineHost.MouseUp(0);                              // the tap on the blind item's button
+        KingFrame(c.king);
+        Assert.Equal("0", c.leftScore.text);
+        Assert.True(c.SmokeLeft.activeSelf);
+        Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("coroutine is null"));
         c.DoubleItem();
         EngineHost.MouseUp(0);                              // the tap on the item button
         KingFrame(c.king);
