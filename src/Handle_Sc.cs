@@ -31,8 +31,8 @@ public class Handle_Sc : MonoBehaviour
 			TouchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			hit = Physics2D.Raycast(TouchPos, Vector2.zero);
 			
-			// Counts only taps that land on this circle's own collider.
-			if(hit.collider != null && (hit.collider).name == name)
+			// Counts only taps that land on this circle's own collider while it runs.
+			if(hit.collider != null && (hit.collider).name == name && anim_S.speed > 0)
 			{
 				
 				anim_S.speed = 0;

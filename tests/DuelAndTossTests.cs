@@ -570,10 +570,15 @@ public class DuelAndTossTests
     {
         Circle k = new Circle();
         k.Tap(1f);
+        EngineHost.SetTouches(Touch(TouchPhase.Began));     // a tap on the stopped circle counts nothing
+        EngineHost.Step();
         k.Tap(1f);
         k.Tap(1.6f);
+        EngineHost.SetTouches(Touch(TouchPhase.Began));
+        EngineHost.Step();
         Assert.Equal(3, k.c.Char1_Anim.GetInteger("State"));
         Assert.Equal(4, k.c.Char2_Anim.GetInteger("State"));
+        Assert.DoesNotContain(EngineHost.Logs, l => l.StartsWith("Exception"));
         EngineHost.KeyDown(KeyCode.Escape);
         EngineHost.Step();
         Assert.True(Application.quitCalled);
