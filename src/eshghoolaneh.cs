@@ -437,9 +437,8 @@ public class eshghoolaneh : MonoBehaviour
     void RandomButtonPoses()
     {
         List<string> words1 = new List<string>();
-        // The loop bound re-reads Count, which falls by one on every RemoveAt. So only about half
-        // of the six words get moved to the tail, and the shuffle is only partial.
-        for (int i = 0; i < wordsArray.Count; i++)
+        // Words are drawn at random until none is left, so all six come back in a new order.
+        for (int i = wordsArray.Count; i > 0; i--)
         {
             int number = Random.Range(0, wordsArray.Count);
             words1.Add(wordsArray[number]);
@@ -582,8 +581,7 @@ public class eshghoolaneh : MonoBehaviour
         plusScore = 10;
         PlayerPrefs.SetInt("trophy", PlayerPrefs.GetInt("trophy") + plusScore);
         FindObjectOfType<api>().TrySubmitScore();
-        // The resource event reports 100 coins, while PlayerPrefs credits 1000.
-        GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "coin", 100, "win", "eshgh");
+        GameAnalyticsSDK.GameAnalytics.NewResourceEvent(GameAnalyticsSDK.GAResourceFlowType.Source, "coin", 1000, "win", "eshgh");
         GameAnalyticsSDK.GameAnalytics.NewDesignEvent("result:win:eshgh");
 
     }
