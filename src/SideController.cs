@@ -146,7 +146,7 @@ public class SideController : MonoBehaviour
         if (!character.isGrounded)
         {
             // Gravity is scaled by 10; with Unity's default -9.81 that is about -98 per second per
-            // second. velocity.y is never reset on landing.
+            // second.
             velocity.y += Physics.gravity.y * Time.deltaTime * 10f;
         }
             move += velocity;
@@ -173,6 +173,8 @@ public class SideController : MonoBehaviour
             }
             isJumping1 = false;
             isJumping2 = false;
+            // Landing stops the fall, so walking off a ledge later falls from rest.
+            velocity.y = 0;
         }
         
 

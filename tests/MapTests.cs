@@ -410,6 +410,9 @@ public class MapTests
         EngineHost.Run(0.2f);
         Assert.True(b.transform.position.x < -152);
         Assert.Equal("run", side.animator.CurrentState);
+        b.transform.position = new Vector3(-199, y, 0);
+        EngineHost.Run(0.2f);
+        Assert.InRange(b.transform.position.y, y - 1, y - 0.1f);
     }
 
     [Fact]
