@@ -18,6 +18,7 @@ public class manFavare : MonoBehaviour
     /// </summary>
     void OnMouseDown()
     {
+        CancelInvoke("hold");
         Invoke("hold", 0.3f);
         isMouseDown = true;
 
@@ -28,7 +29,7 @@ public class manFavare : MonoBehaviour
 
         isMouseDown = false;
         // A tap toggles between stopped and running; releasing after a hold changes neither.
-        if (isStopped)
+        if (isStopped && !isHolding)
         {
             fBone.Y = 1.2f;
             GetComponent<Animator>().CrossFade("start", 0);

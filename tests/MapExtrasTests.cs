@@ -196,6 +196,25 @@ public class MapExtrasTests
     }
 
     [Fact]
+    public void TheFountainManStopsOnATapAndAHoldLeavesHimStopped()
+    {
+        MapScene.Fresh();
+        MapScene.Open();
+        GameObject man = SceneKit.Obj("favare");
+        Animator anim = man.AddComponent<Animator>();
+        man.AddComponent<Spine.Unity.SkeletonAnimator>();
+        manFavare f = man.AddComponent<manFavare>();
+        EngineHost.Step();
+        EngineHost.Tap(man);
+        Assert.True(f.isStopped);
+        man.SendMessage("OnMouseDown");
+        EngineHost.Run(0.5f);
+        man.SendMessage("OnMouseUp");
+        Assert.True(f.isStopped);
+        Assert.Equal("end", anim.CurrentState);
+    }
+
+    [Fact]
     public void TheCartWalksOffOnItsFirstTapOnly()
     {
         MapScene.Fresh();
