@@ -228,7 +228,7 @@ public class LevelUIController : MonoBehaviour {
 
             FindObjectOfType<SidescrollControl2>().ChangeChar(currentChar);
 
-            GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "coin", 500, "skin", "char" + myBacktory.myChar);
+            GameAnalytics.NewResourceEvent(GAResourceFlowType.Sink, "coin", 5000, "skin", "char" + myBacktory.myChar);
         }
     }
 

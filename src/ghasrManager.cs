@@ -598,6 +598,7 @@ public class ghasrManager : MonoBehaviour
     public void ShowNativeAdd(string titleText,string descText,string actionText,Texture2D banner)
     {
         title.text = titleText;
+        desc.text = descText;
         button.text = actionText;
         image.sprite = Sprite.Create(banner, new Rect(0, 0, banner.width, banner.height), Vector2.zero);
 

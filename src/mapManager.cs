@@ -690,6 +690,7 @@ public class mapManager : MonoBehaviour {
 	{
 		bannerGiftButton.SetActive(true);
 		title.text = titleText;
+		desc.text = descText;
 		button.text = actionText;
 		// The sprite covers the whole texture with its pivot at the bottom-left corner.
 		image.sprite = Sprite.Create(banner, new Rect(0, 0, banner.width, banner.height), Vector2.zero);

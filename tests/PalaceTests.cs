@@ -145,7 +145,8 @@ public class PalaceTests
             m.registerUI = Page("registerUI", canvas); m.rateUI = Page("rateUI", canvas);
             m.specialOfferUI = Page("specialOfferUI", canvas); m.specialOfferButton = Page("specialOfferButton", canvas);
             m.addUI = Page("addUI", canvas); m.image = SceneKit.Add<Image>("adImage", canvas);
-            m.title = SceneKit.Text("adTitle", canvas); m.button = SceneKit.Text("adButton", canvas);
+            m.title = SceneKit.Text("adTitle", canvas); m.desc = SceneKit.Text("adDesc", canvas);
+            m.button = SceneKit.Text("adButton", canvas);
             m.PowerButtons = new GameObject[6]; m.locks = new GameObject[6]; m.mainLocks = new GameObject[6];
             m.lockTimeerTexts = new TextMesh[6];
             p.enterButton = Page("enterButton", canvas); p.videoButton = Page("videoButton", canvas);
