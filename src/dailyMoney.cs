@@ -48,19 +48,17 @@ public class dailyMoney : MonoBehaviour
 
 
     /// <summary>
-    /// Builds an approximate seconds count from the date parts, using 365-day years. For example, a
-    /// year counts as 31,536,000 seconds and a day as 86,400.
+    /// Counts the seconds from 1 January of year 1 in UTC, so leap days and daylight saving changes
+    /// keep the count right. For example, a day counts as 86,400.
     /// </summary>
     public double ConvertDateTimeToSeconds(System.DateTime dateTimeToConvert)
     {
+        dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
         int secondsInMinute = 60;
         int secondsInHour = 60 * secondsInMinute;
         int secondsInDay = 24 * secondsInHour;
-        // Stored as a double because Year times this value exceeds the int range.
-        double secondsInYear = 365 * secondsInDay;
 
-        double numberOfSeconds = (dateTimeToConvert.Year * secondsInYear) +
-                                  (dateTimeToConvert.DayOfYear * secondsInDay) +
+        double numberOfSeconds = ((dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * secondsInDay) +
                                   (dateTimeToConvert.Hour * secondsInHour) +
                                   (dateTimeToConvert.Minute * secondsInMinute) +
                                    dateTimeToConvert.Second;

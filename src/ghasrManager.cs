@@ -309,11 +309,12 @@ public class ghasrManager : MonoBehaviour
 
     public double ConvertDateTimeToSeconds(System.DateTime dateTimeToConvert)
     {
+        // Counted in UTC from 1 January of year 1, so daylight saving and leap days keep the count right.
+        dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
         int minutes = 60;
         int hours = 60 * minutes;
         int days = 24 * hours;
-        double years = 365 * days;
-        double totalSecs = dateTimeToConvert.Year * years + dateTimeToConvert.DayOfYear * days + dateTimeToConvert.Hour * hours + dateTimeToConvert.Minute * minutes + dateTimeToConvert.Second;
+        double totalSecs = (dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * days + dateTimeToConvert.Hour * hours + dateTimeToConvert.Minute * minutes + dateTimeToConvert.Second;
         return totalSecs;
     }
 
