@@ -138,14 +138,15 @@ public class StreamVideo : MonoBehaviour {
     /// </summary>
     public double ConvertDateTimeToSeconds(System.DateTime dateTimeToConvert)
     {
+        // Counted in UTC from 1 January of year 1, so daylight saving and leap days keep the count right.
+        dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
         int secondsInMinute = 60;
         int secondsInHour = 60 * secondsInMinute;
         int secondsInDay = 24 * secondsInHour;
-        double secondsInYear = 365 * secondsInDay;
  
         // For example, the same clock time on the next day-of-year differs by exactly 86400
         // seconds.
-        double totalSeconds = (dateTimeToConvert.Year * secondsInYear) + (dateTimeToConvert.DayOfYear * secondsInDay) + (dateTimeToConvert.Hour * secondsInHour) + (dateTimeToConvert.Minute * secondsInMinute) + (dateTimeToConvert.Second);
+        double totalSeconds = ((dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * secondsInDay) + (dateTimeToConvert.Hour * secondsInHour) + (dateTimeToConvert.Minute * secondsInMinute) + (dateTimeToConvert.Second);
  
         return totalSeconds;
     }

@@ -60,13 +60,13 @@ public class ensanTrigger : MonoBehaviour
 
     public double ConvertDateTimeToSeconds(System.DateTime dateTimeToConvert)
     {
+        // Counted in UTC from 1 January of year 1, as mapManager reads it back.
+        dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
         int secondsInMinute = 60;
         int secondsInHour = 60 * secondsInMinute;
         int secondsInDay = 24 * secondsInHour;
-        double secondsInYear = 365 * secondsInDay;
 
-        double numberOfSeconds = (dateTimeToConvert.Year * secondsInYear) +
-                                  (dateTimeToConvert.DayOfYear * secondsInDay) +
+        double numberOfSeconds = ((dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * secondsInDay) +
                                   (dateTimeToConvert.Hour * secondsInHour) +
                                   (dateTimeToConvert.Minute * secondsInMinute) +
                                    dateTimeToConvert.Second;

@@ -318,19 +318,18 @@ public class mapManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Produces a comparable seconds count, not a real epoch time; it ignores leap days, so only
-	/// differences between two calls are used.
+	/// Produces a comparable seconds count, not a real epoch time, so only differences between two
+	/// calls are used.
 	/// </summary>
 	public double ConvertDateTimeToSeconds(DateTime dateTimeToConvert)
 	{
+		// Counted in UTC from 1 January of year 1, so daylight saving and leap days keep the count right.
+		dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
 		int secondsInMinute = 60;
 		int secondsInHour = 60 * secondsInMinute;
 		int secondsInDay = 24 * secondsInHour;
-		// 365 * 86400 is 31,536,000, still inside int range before it becomes double.
-		double secondsInYear = 365 * secondsInDay;
 
-		double allSeconds = (dateTimeToConvert.Year * secondsInYear)
-			+ (dateTimeToConvert.DayOfYear * secondsInDay)
+		double allSeconds = ((dateTimeToConvert.Date - DateTime.MinValue).TotalDays * secondsInDay)
 			+ (dateTimeToConvert.Hour * secondsInHour)
 			+ (dateTimeToConvert.Minute * secondsInMinute)
 			+ (dateTimeToConvert.Second);
