@@ -61,8 +61,8 @@ public class PiazKhorBot : MonoBehaviour
             else if (piazKhoriController.StartGame)
             {
                 EAT = true;
-                // Each eating tick adds a bot point directly and also spawns an onion on the bot
-                // side.
+                // Each eating tick adds a bot point directly; SpawnPiaz only plays the bot's eat
+                // animation.
                 piazKhoriController.ScoreUp(false);
             }
 
