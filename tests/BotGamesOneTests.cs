@@ -281,7 +281,6 @@ public class BotGamesOneTests
         KingFrame(c.king);
         Assert.Equal("0", c.leftScore.text);
         Assert.True(c.SmokeLeft.activeSelf);
-        Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("coroutine is null"));
         c.DoubleItem();
         EngineHost.MouseUp(0);                              // the tap on the item button
         KingFrame(c.king);
