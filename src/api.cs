@@ -78,9 +78,9 @@ public class api : MonoBehaviour
 
                 RegisterUI.SetActive(false);
 
-                // On success the current score is sent and the board is loaded at once, without
-                // waiting for the player.
-                StartCoroutine(SubmitScore());
+                // On success the current score is sent and then the board is loaded, without
+                // waiting for the player; a board asked for before the score is in would miss it.
+                yield return StartCoroutine(SubmitScore());
                 StartCoroutine(ShowLB());
             }
             else if (int.Parse(data["code"]) == 2)
