@@ -269,7 +269,7 @@ public class BoardGamesTests
             SceneKit.Open("m_ashghal", () => Build(enemyPoints, extra));
         }
 
-        static GameObject Piece(string name, string tag)
+        internal static GameObject Piece(string name, string tag)
         {
             GameObject p = EngineHost.NewPrefab(name, typeof(SpriteRenderer), typeof(BoxCollider));
             if (tag != null) p.tag = tag;

@@ -156,7 +156,7 @@ public class OnlineTests
         Vector2 a = new Vector2(-5.4f, -0.7f), b = new Vector2(0.6f, -1.9f), c = new Vector2(-3f, -3.1f);
         var d = new BoardGamesTests.Dig(new[] { new Vector2(0, -6), a, b, c }, m => m.types = m.types.Select(t =>
         {
-            GameObject type = EngineHost.NewPrefab("cell", typeof(SpriteRenderer), typeof(BoxCollider));
+            GameObject type = BoardGamesTests.Dig.Piece("cell", null);
             type.GetComponent<SpriteRenderer>().sprite = new Sprite();
             return type;
         }).ToArray());
