@@ -154,60 +154,60 @@ public class Duel_Ctrl : MonoBehaviour
         // Cleared before the triggers fire so last round's flags can't release DO_Fight early.
         P1_ready = false;
         P2_ready = false;
-        string a = string.Empty;
-        string b = string.Empty;
+        string p1Trigger = string.Empty;
+        string p2Trigger = string.Empty;
         string choice = string.Empty + manager.currentSelect1 + manager.currentSelect2;
         Debug.Log(choice);
         switch (choice)
         {
             case "00":
-                a = "Neyz_Neyz";
-                b = "Neyz_Neyz";
+                p1Trigger = "Neyz_Neyz";
+                p2Trigger = "Neyz_Neyz";
                 //winner is nobody
                 break;
             case "01":
-                a = "Neyz_Dmg";
-                b = "Separ_Def";
+                p1Trigger = "Neyz_Dmg";
+                p2Trigger = "Separ_Def";
                 //player 2 winner
                 break;
             case "02":
-                a = "Neyz_Def";
-                b = "Mag_Dmg";
+                p1Trigger = "Neyz_Def";
+                p2Trigger = "Mag_Dmg";
                 //player 1 winner
                 break;
             case "10":
-                a = "Separ_Def";
-                b = "Neyz_Dmg";
+                p1Trigger = "Separ_Def";
+                p2Trigger = "Neyz_Dmg";
                 //player 1 winner
                 break;
             case "11":
-                a = "Separ_Separ";
-                b = "Separ_Separ";
+                p1Trigger = "Separ_Separ";
+                p2Trigger = "Separ_Separ";
                 //winner is nobody
                 break;
             case "12":
-                a = "Separ_Dmg";
-                b = "Mag_Def";
+                p1Trigger = "Separ_Dmg";
+                p2Trigger = "Mag_Def";
                 //player 2 winner
                 break;
             case "20":
-                a = "Mag_Dmg";
-                b = "Neyz_Def";
+                p1Trigger = "Mag_Dmg";
+                p2Trigger = "Neyz_Def";
                 //player 2 winner
                 break;
             case "21":
-                a = "Mag_Def";
-                b = "Separ_Dmg";
+                p1Trigger = "Mag_Def";
+                p2Trigger = "Separ_Dmg";
                 //player 1 winner
                 break;
             case "22":
-                a = "Mag_Mag";
-                b = "Mag_Mag";
+                p1Trigger = "Mag_Mag";
+                p2Trigger = "Mag_Mag";
                 //winner is nobody
                 break;
         }
-        P1_Anim.SetTrigger(a);
-        P2_Anim.SetTrigger(b);
+        P1_Anim.SetTrigger(p1Trigger);
+        P2_Anim.SetTrigger(p2Trigger);
     }
     /// <summary>
     /// Bars move twice the damage, e.g. 10 health lost moves a bar 20 units.
