@@ -411,8 +411,7 @@ public class Duel_Ctrl : MonoBehaviour
 
         Res.gameObject.SetActive(true);
         // Only player 1's score is added to the saved total, e.g. stored 10 plus a 3 gives 13.
-        int s = StaticVars.Score1 + PlayerPrefs.GetInt("Score");
-        PlayerPrefs.SetInt("Score", s);
+        PlayerPrefs.SetInt("Score", StaticVars.Score1 + PlayerPrefs.GetInt("Score"));
     }
     #endregion
     void Play_Sound(AudioClip AC)
