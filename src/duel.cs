@@ -237,13 +237,13 @@ public class duel : MonoBehaviour
 	{
 	}
 
-	private void SendSelect(int x, int index)
+	private void SendSelect(int id, int index)
 	{
         var selectEvent = new Dictionary<string, string>()
         {
             {"type", "input"},
             {"player", "" + myTurn},
-            {"value", "" + x},
+            {"value", "" + id},
             {"index", "" + index},
         };
 		
@@ -283,9 +283,9 @@ public class duel : MonoBehaviour
 		playerName2 = name;
 	}
 
-	private void GetMyTurn(int x)
+	private void GetMyTurn(int turn)
 	{
-		myTurn = x;
+		myTurn = turn;
 	}
 
     public void SendEvent(Dictionary<string, string> data)
