@@ -6,9 +6,9 @@ public class duelLerpTo : MonoBehaviour
 
 	private bool move;
 
-	private void GetTarget(Vector2 x)
+	private void GetTarget(Vector2 position)
 	{
-		this.target = x;
+		this.target = position;
 		this.move = true;
 	}
 
