@@ -107,10 +107,10 @@ private bool matchEnded;
 
 		// Range with ints excludes the upper bound, so the bot is one of characters 0 to 3,
 		// redrawn until it differs from the player's.
-		int bot = UnityEngine.Random.Range(0,4);
+		int botChar = UnityEngine.Random.Range(0,4);
 
-		while(bot == myBacktory.myChar)
-			bot = UnityEngine.Random.Range(0,4);
+		while(botChar == myBacktory.myChar)
+			botChar = UnityEngine.Random.Range(0,4);
 		
 		Debug.Log(myBacktory.isLogin);
 		if(myBacktory.isLogin){
@@ -120,18 +120,17 @@ private bool matchEnded;
 
 
 
-		RightPlayers.transform.GetChild(bot).gameObject.SetActive(true);
+		RightPlayers.transform.GetChild(botChar).gameObject.SetActive(true);
 		
 		player = LeftPlayers.transform.GetChild(myBacktory.myChar).GetComponent<PiazKhor>();
-		// this. is required because the local int bot shadows the field here.
-		this.bot = RightPlayers.transform.GetChild(bot).GetComponent<PiazKhorBot>();
+		bot = RightPlayers.transform.GetChild(botChar).GetComponent<PiazKhorBot>();
 
         leftpSkeleton = player.GetComponent<SkeletonAnimator>();
-        rightpSkeleton = this.bot.GetComponent<SkeletonAnimator>();
+        rightpSkeleton = bot.GetComponent<SkeletonAnimator>();
 
 		LeftAvatar.sprite = Avatars[myBacktory.myChar];
 		EndWindowAvatar.GetComponent<Image>().sprite = Avatars[myBacktory.myChar];
-		RightAvatar.sprite = Avatars[bot];
+		RightAvatar.sprite = Avatars[botChar];
 		
 
 		GameAnalytics.NewDesignEvent("openScreen:piaz");
@@ -167,9 +166,9 @@ private bool matchEnded;
 				if(timeLeft < 10)
 				{
 
-					// switch1 makes the clock's danger trigger fire only once.
-					if(!switch1){
-						switch1 = true;
+					// dangerShown makes the clock's danger trigger fire only once.
+					if(!dangerShown){
+						dangerShown = true;
 						Clock.GetComponent<Animator>().SetTrigger("danger");
 						
 					}
@@ -260,7 +259,7 @@ private bool matchEnded;
 
 	GameObject target;
 
-	bool switch1 = false;
+	bool dangerShown = false;
 
 	
 
@@ -597,7 +596,7 @@ private bool matchEnded;
 		Invoke("CanClick",0.5f);
 		player.canClick = false;
 		king.blindKing();
-		StartCoroutine(enum2());
+		StartCoroutine(BlindTimer());
 
 	}	
 
@@ -606,20 +605,20 @@ private bool matchEnded;
 		player.canClick = false;
 		doubleOnion = true;
 		left2X.SetActive(true);
-		 StartCoroutine(enum1());
+		 StartCoroutine(DoubleOnionTimer());
 	}
 
 	/// <summary>
 	/// Double points last itemTime seconds. A second activation starts another timer, and whichever
 	/// ends first clears the flag.
 	/// </summary>
-	IEnumerator enum1(){
+	IEnumerator DoubleOnionTimer(){
 		yield return new WaitForSeconds(itemTime);
 		doubleOnion = false;
 		left2X.SetActive(false);
 	}
 
-	IEnumerator enum2(){
+	IEnumerator BlindTimer(){
 		yield return new WaitForSeconds(5f);
 		blindKing = false;
 		SmokeLeft.SetActive(false);
@@ -665,17 +664,17 @@ private bool matchEnded;
 
 
 	private void SaveWinLoseData(string data){
-		BacktoryQuery q = new BacktoryQuery("games");
-            q.GetInBackground(dbId, response =>
+		BacktoryQuery query = new BacktoryQuery("games");
+            query.GetInBackground(dbId, response =>
             {
                 if (response.Successful)
                 {
-                    BacktoryObject obj = response.Body;
+                    BacktoryObject game = response.Body;
 
                     // The stored field must parse as an int. The increment is saved only after the
                     // fetch succeeds.
-                    obj[data] = int.Parse((obj[data].ToString())) + 1;
-                    obj.SaveInBackground(response2 => 
+                    game[data] = int.Parse((game[data].ToString())) + 1;
+                    game.SaveInBackground(response2 => 
                     {
                         if(response2.Successful)
                            Debug.Log( response2.Successful);
