@@ -163,17 +163,17 @@ public class King : MonoBehaviour
     {
         _audio.Stop();
         if (SM != null) StopCoroutine(SM);
-        bool switch1 = false;
+        bool wondered = false;
         waitForBlindItem = true;
 
         while (piazKhoriController.blindKing == true)
         {
-            // switch1 makes the wonder animation and sound fire once per blind, and only when the
+            // wondered makes the wonder animation and sound fire once per blind, and only when the
             // king faces the player.
-            if (piazKhoriController.blindKing && switch1 == false && kingTurn == KingTurn.isTurningLeft)
+            if (piazKhoriController.blindKing && wondered == false && kingTurn == KingTurn.isTurningLeft)
             {
                 waitForBlindItem = true;
-                switch1 = true;
+                wondered = true;
                 kingAnimator.SetTrigger("wonder");
                 _audio.clip = _audios[6];
                 _audio.loop = false;
