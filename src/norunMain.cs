@@ -100,18 +100,18 @@ public class norunMain : MonoBehaviour
         }
 
 
-        List<int> listInteger = new List<int>();
-        listInteger.Add(0);
-        listInteger.Add(1);
-        listInteger.Add(2);
-        listInteger.Add(3);
+        List<int> otherChars = new List<int>();
+        otherChars.Add(0);
+        otherChars.Add(1);
+        otherChars.Add(2);
+        otherChars.Add(3);
 
         // The list holds 0..3 at matching indices, so this removes the player's own character.
         // Rivals take the other three in ascending order: myChar 1 gives rivals 0, 2 and 3. myChar
         // must be 0 to 3.
-        listInteger.Remove(listInteger[myBacktory.myChar]);
+        otherChars.Remove(otherChars[myBacktory.myChar]);
 
-        rndChar2 = (listInteger[0]);
+        rndChar2 = (otherChars[0]);
         char2Anim = char2.GetChild(rndChar2).GetComponent<Animator>();
         for (int i = 0; i < 4; i++)
         {
@@ -121,7 +121,7 @@ public class norunMain : MonoBehaviour
             }
         }
 
-        rndChar3 = (listInteger[1]);
+        rndChar3 = (otherChars[1]);
         char3Anim = char3.GetChild(rndChar3).GetComponent<Animator>();
         for (int i = 0; i < 4; i++)
         {
@@ -131,7 +131,7 @@ public class norunMain : MonoBehaviour
             }
         }
 
-        rndChar4 = (listInteger[2]);
+        rndChar4 = (otherChars[2]);
         char4Anim = char4.GetChild(rndChar4).GetComponent<Animator>();
         for (int i = 0; i < 4; i++)
         {
@@ -580,10 +580,10 @@ public class norunMain : MonoBehaviour
         {
             if (response.Successful)
             {
-                var data2 = response.Body;
+                var game = response.Body;
                 // The field must already hold an integer; int.Parse throws otherwise.
-                data2[data] = int.Parse(data2[data].ToString()) + 1;
-                data2.SaveInBackground((response2) =>
+                game[data] = int.Parse(game[data].ToString()) + 1;
+                game.SaveInBackground((response2) =>
                 {
                     if (response2.Successful)
                     {
