@@ -165,15 +165,15 @@ public class eshghoolaneh : MonoBehaviour
     void PlayStartVoice()
     {
 
-        // The int overload of Random.Range excludes the upper bound, so number is only 0 or 1.
-        int number = Random.Range(0, 2);
-        if (number == 0)
+        // The int overload of Random.Range excludes the upper bound, so voice is only 0 or 1.
+        int voice = Random.Range(0, 2);
+        if (voice == 0)
         {
 
             charAudio.clip = zanNemikhamClips[myBacktory.myChar];
 
         }
-        else if (number == 1)
+        else if (voice == 1)
         {
 
             charAudio.clip = magarZoorClips[myBacktory.myChar];
@@ -436,17 +436,17 @@ public class eshghoolaneh : MonoBehaviour
 
     void RandomButtonPoses()
     {
-        List<string> words1 = new List<string>();
+        List<string> shuffled = new List<string>();
         // Words are drawn at random until none is left, so all six come back in a new order.
         for (int i = wordsArray.Count; i > 0; i--)
         {
-            int number = Random.Range(0, wordsArray.Count);
-            words1.Add(wordsArray[number]);
-            wordsArray.RemoveAt(number);
+            int index = Random.Range(0, wordsArray.Count);
+            shuffled.Add(wordsArray[index]);
+            wordsArray.RemoveAt(index);
         }
-        for (int i = 0; i < words1.Count; i++)
+        for (int i = 0; i < shuffled.Count; i++)
         {
-            wordsArray.Add(words1[i]);
+            wordsArray.Add(shuffled[i]);
         }
         // buttonTexts must not be longer than wordsArray, which has six entries.
         for (int i = 0; i < buttonTexts.Length; i++)
