@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
