@@ -227,21 +227,21 @@ public class YogaWorldController : MonoBehaviour
 
     /// <summary>
     /// Shows the two characters that are not playing as spectators. Removing both player indices
-    /// from {0,1,2,3} leaves exactly two entries, which fill l[0] and l[1].
+    /// from {0,1,2,3} leaves exactly two entries, which fill spectatorIndices[0] and [1].
     /// </summary>
     private void SetupSpectators()
     {
-        List<int> p = new List<int>();
-        p.Add(p1Index);
-        p.Add(p2Index);
-        List<int> l = new List<int>();
-        l.Add(0);
-        l.Add(1);
-        l.Add(2);
-        l.Add(3);
-        foreach (var t in p)
+        List<int> playerIndices = new List<int>();
+        playerIndices.Add(p1Index);
+        playerIndices.Add(p2Index);
+        List<int> spectatorIndices = new List<int>();
+        spectatorIndices.Add(0);
+        spectatorIndices.Add(1);
+        spectatorIndices.Add(2);
+        spectatorIndices.Add(3);
+        foreach (var playerIndex in playerIndices)
         {
-            l.Remove(t);
+            spectatorIndices.Remove(playerIndex);
         }
 
         for (int i = 0; i < 4; i++)
@@ -250,8 +250,8 @@ public class YogaWorldController : MonoBehaviour
             Spectator2.transform.GetChild(i).gameObject.SetActive(false);
         }
 
-        Spectator1.transform.GetChild(l[0]).gameObject.SetActive(true);
-        Spectator2.transform.GetChild(l[1]).gameObject.SetActive(true);
+        Spectator1.transform.GetChild(spectatorIndices[0]).gameObject.SetActive(true);
+        Spectator2.transform.GetChild(spectatorIndices[1]).gameObject.SetActive(true);
     }
 
     /// <summary>
@@ -480,21 +480,21 @@ public class YogaWorldController : MonoBehaviour
             if (!lockThread)
 
             {
-                // Example: if the correct pose is 2, posA becomes {1,3}, and Random.Range(0, 2)
-                // picks index 0 or 1. The third slot of posA is unused.
-                int t = trueLeftButtons[currentSelectedIndex];
+                // Example: if the correct pose is 2, wrongPoses becomes {1,3}, and Random.Range(0, 2)
+                // picks index 0 or 1. The third slot of wrongPoses is unused.
+                int truePose = trueLeftButtons[currentSelectedIndex];
                 int j = 0;
-                int[] posA = new int[3];
+                int[] wrongPoses = new int[3];
                 for (int i = 1; i <= 3; i++)
                 {
-                    if (t == i)
+                    if (truePose == i)
                         continue;
-                    posA[j] = i;
+                    wrongPoses[j] = i;
                     j++;
                 }
 
-                int posB = posA[Random.Range(0, 2)];
-                (leftButtons.transform.GetChild(posB - 1)).gameObject.SetActive(false);
+                int hiddenPose = wrongPoses[Random.Range(0, 2)];
+                (leftButtons.transform.GetChild(hiddenPose - 1)).gameObject.SetActive(false);
             }
         }
     }
@@ -618,7 +618,7 @@ public class YogaWorldController : MonoBehaviour
         else if (posType == 5)
             showGO = leftPossesSprites[4];
 
-        buttonsBeingShown[SelectedButtons.Count - 1] = (GameObject) Instantiate(showGO,
+        buttonsBeingShown[SelectedButtons.Count - 1] = Instantiate(showGO,
             pos - Vector3.forward * 1, Quaternion.identity,
             showPanel.GetComponent<Transform>().GetChild(SelectedButtons.Count - 1).transform);
 
@@ -671,16 +671,16 @@ public class YogaWorldController : MonoBehaviour
 
     /// <summary>
     /// Shows the countdown, then the three correct poses for the local side, then unlocks input.
-    /// The s1 flag hands control from CountDown to this coroutine and is reset so the next round
+    /// The countDownDone flag hands control from CountDown to this coroutine and is reset so the next round
     /// waits again.
     /// </summary>
     IEnumerator posShowAnimation()
     {
         lockThread = true;
         StartCoroutine(CountDown());
-        while (!s1)
+        while (!countDownDone)
             yield return null;
-        s1 = false;
+        countDownDone = false;
         Sprite[] PosSprites;
         if (myTurnNumber == 1)
         {
@@ -900,9 +900,9 @@ public class YogaWorldController : MonoBehaviour
 
         // Destroys the shown pick icons and replaces the array so slots 0..2 are empty for the
         // next round.
-        foreach (var VARIABLE in buttonsBeingShown)
+        foreach (var shownButton in buttonsBeingShown)
         {
-            Destroy(VARIABLE);
+            Destroy(shownButton);
         }
 
         buttonsBeingShown = new GameObject[3];
@@ -1076,9 +1076,9 @@ public class YogaWorldController : MonoBehaviour
         p2NameUI.text = name;
     }
 
-    void GetMyTurn(int x)
+    void GetMyTurn(int turn)
     {
-        myTurnNumber = x;
+        myTurnNumber = turn;
     }
 
     /// <summary>
@@ -1435,9 +1435,9 @@ public class YogaWorldController : MonoBehaviour
     [SerializeField] private GameObject cd1;
     [SerializeField] private GameObject cdStart;
 
-    private bool s1;
+    private bool countDownDone;
     /// <summary>
-    /// Shows 3, 2, 1, start, 0.8 s each after a 0.8 s lead-in, 4 s in total. It then raises s1 for
+    /// Shows 3, 2, 1, start, 0.8 s each after a 0.8 s lead-in, 4 s in total. It then raises countDownDone for
     /// posShowAnimation.
     /// </summary>
     private IEnumerator CountDown()
@@ -1455,7 +1455,7 @@ public class YogaWorldController : MonoBehaviour
         cdStart.SetActive(true);
         yield return new WaitForSeconds(.8f);
         cdStart.SetActive(false);
-        s1 = true;
+        countDownDone = true;
 
     }
     GameObject[] buttonsBeingShown = new GameObject[3];
