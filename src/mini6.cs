@@ -163,7 +163,7 @@ public class mini6 : MonoBehaviour
         onlineGameStarted = true;
         OnlineMatchUI.SetActive(false);
         tempBlock = Instantiate(blockPrefab, new Vector3(basePos.x, basePos.y, 1), Quaternion.identity);
-        tempBlock.SendMessage("GetRow", Mathf.FloorToInt(0));
+        tempBlock.SendMessage("GetRow", 0);
         tempBlock.SendMessage("GetName", "bl" + 0);
         if (myTurn == 1)
         {
@@ -207,9 +207,9 @@ public class mini6 : MonoBehaviour
         playerName2 = name;
     }
 
-    void GetMyTurn(int x)
+    void GetMyTurn(int turn)
     {
-        myTurn = x;
+        myTurn = turn;
     }
     /// <summary>
     /// Builds the grid one tile per frame step: it walks down a column for rows+1 tiles, then moves
@@ -930,7 +930,7 @@ public class mini6 : MonoBehaviour
             selected = false;
             // Tile 0 is created here with id 0; MakeBlock then creates the rest starting at id 1.
             tempBlock = Instantiate(blockPrefab, new Vector3(basePos.x, basePos.y, 1), Quaternion.identity);
-            tempBlock.SendMessage("GetRow", Mathf.FloorToInt(0));
+            tempBlock.SendMessage("GetRow", 0);
             tempBlock.SendMessage("GetName", "bl" + 0);
             char1Transform.position = char1InitPosition;
             char2Transform.position = char2InitPosition;
@@ -947,8 +947,8 @@ public class mini6 : MonoBehaviour
 
     void SaveWinLoseData(string data)
     {
-        Backtory.Core.Public.BacktoryQuery jo = new Backtory.Core.Public.BacktoryQuery("games");
-        jo.GetInBackground(dbId, response =>
+        Backtory.Core.Public.BacktoryQuery gamesQuery = new Backtory.Core.Public.BacktoryQuery("games");
+        gamesQuery.GetInBackground(dbId, response =>
                 {
                     if (response.Successful)
                     {
@@ -1360,7 +1360,7 @@ public class mini6 : MonoBehaviour
         onlineGameStarted = true;
         OnlineMatchUI.SetActive(false);
         tempBlock = Instantiate(blockPrefab, new Vector3(basePos.x, basePos.y, 1), Quaternion.identity);
-        tempBlock.SendMessage("GetRow", Mathf.FloorToInt(0));
+        tempBlock.SendMessage("GetRow", 0);
         tempBlock.SendMessage("GetName", "bl" + 0);
         myTurn = 1;
         playerName1 = "player1";
