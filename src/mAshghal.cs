@@ -595,7 +595,6 @@ public class mAshghal : MonoBehaviour
 		Ray ray = new Ray(char1.position, Vector3.forward);
 		if (Physics.Raycast(ray, out hit))
 		{
-			Transform root = hit.transform;
 			if (hit.transform.name == "cell")
 			{
                  MakeVisible(hit.transform.GetComponent<SpriteRenderer>());
@@ -646,7 +645,6 @@ public class mAshghal : MonoBehaviour
 		Ray ray1 = new Ray(char1.position, Vector3.back);
 		if (Physics.Raycast(ray1, out hit1))
 		{
-			Transform root = hit1.transform;
 			Debug.Log("P1 found:" + hit1.transform.tag);
 			if (hit1.transform.tag == "trash")
 			{
@@ -683,7 +681,6 @@ public class mAshghal : MonoBehaviour
 		Ray ray = new Ray(char2.position, Vector3.forward);
 		if (Physics.Raycast(ray, out hit))
 		{
-			Transform root = hit.transform;
 			if (hit.transform.name == "cell")
 			{
 				MakeVisible(hit.transform.GetComponent<SpriteRenderer>());
@@ -728,7 +725,6 @@ public class mAshghal : MonoBehaviour
 		Ray ray1 = new Ray(char2.position, Vector3.back);
 		if (Physics.Raycast(ray1, out hit1))
 		{
-			Transform root = hit1.transform;
 			Debug.Log("P2 found:" + hit1.transform.tag);
 			if (hit1.transform.tag == "trash")
 			{
@@ -793,13 +789,11 @@ public class mAshghal : MonoBehaviour
 
 	void MakeVisible(SpriteRenderer sprite)
     {
-        Color tmp = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1.0f);
-        sprite.color = tmp;
+        sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 1.0f);
     }
     void MakeInvisible(SpriteRenderer sprite)
     {
-        Color tmp = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0.0f);
-        sprite.color = tmp;
+        sprite.color = new Color(sprite.color.r, sprite.color.g, sprite.color.b, 0.0f);
     }
 
     /// <summary>
@@ -995,7 +989,6 @@ public class mAshghal : MonoBehaviour
                 Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(ray, out hit))
                 {
-                    Transform root = hit.transform;
                     if (hit.transform.name == "cell")
                     {
                         MakeVisible(hit.transform.GetComponent<SpriteRenderer>());
@@ -1209,7 +1202,6 @@ public class mAshghal : MonoBehaviour
         Ray ray = new Ray(pos, Vector3.forward);
         if (Physics.Raycast(ray, out hit))
         {
-            Transform root = hit.transform;
             if (hit.transform.name == "cell")
             {
                 MakeVisible(hit.transform.GetComponent<SpriteRenderer>());
