@@ -184,8 +184,8 @@ public class mAshghal : MonoBehaviour
 				if (designRnd == 0)
 				{
 					Destroy(cell);
-					GameObject cell1 = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
-					cell1.name = "cell";
+					GameObject newCell = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
+					newCell.name = "cell";
 				}
 				else if (designRnd == 1)
 				{
@@ -202,8 +202,8 @@ public class mAshghal : MonoBehaviour
 				else if (designRnd > 3)
 				{
 					Destroy(cell);
-					GameObject cell1 = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
-					cell1.name = "cell";
+					GameObject newCell = Instantiate(types[designTile], new Vector3(possibleX[i], possibleY[i], 1), Quaternion.identity);
+					newCell.name = "cell";
 				}
 			}
 
@@ -640,33 +640,33 @@ public class mAshghal : MonoBehaviour
 				Instantiate(prizePrefab, hit.transform.position, Quaternion.identity);
 			}
 		}
-		RaycastHit hit1;
+		RaycastHit backHit;
 		// The backward ray finds pickups and enemies that sit in front of the board.
-		Ray ray1 = new Ray(char1.position, Vector3.back);
-		if (Physics.Raycast(ray1, out hit1))
+		Ray backRay = new Ray(char1.position, Vector3.back);
+		if (Physics.Raycast(backRay, out backHit))
 		{
-			Debug.Log("P1 found:" + hit1.transform.tag);
-			if (hit1.transform.tag == "trash")
+			Debug.Log("P1 found:" + backHit.transform.tag);
+			if (backHit.transform.tag == "trash")
 			{
 				score1 += 10;
 				scoreText1.text = "" + score1;
-				Destroy(hit1.transform.gameObject.GetComponent<Collider>());
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				Destroy(backHit.transform.gameObject.GetComponent<Collider>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
             }
-			else if (hit1.transform.tag == "gold")
+			else if (backHit.transform.tag == "gold")
 			{
 				treasure.Play();
 				score1 += 30;
 				scoreText1.text = "" + score1;
-				Destroy(hit1.transform.gameObject.GetComponent<Collider>());
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				Destroy(backHit.transform.gameObject.GetComponent<Collider>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
             }
-			else if (hit1.transform.tag == "stone")
+			else if (backHit.transform.tag == "stone")
 			{
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
 				return true;
 			}
-			else if (hit1.transform.name == "enemy")
+			else if (backHit.transform.name == "enemy")
 			{
 				Debug.Log("ENEMY 1");
 				return true;
@@ -721,32 +721,32 @@ public class mAshghal : MonoBehaviour
 				Instantiate(prizePrefab, hit.transform.position, Quaternion.identity);
 			}
 		}
-		RaycastHit hit1;
-		Ray ray1 = new Ray(char2.position, Vector3.back);
-		if (Physics.Raycast(ray1, out hit1))
+		RaycastHit backHit;
+		Ray backRay = new Ray(char2.position, Vector3.back);
+		if (Physics.Raycast(backRay, out backHit))
 		{
-			Debug.Log("P2 found:" + hit1.transform.tag);
-			if (hit1.transform.tag == "trash")
+			Debug.Log("P2 found:" + backHit.transform.tag);
+			if (backHit.transform.tag == "trash")
 			{
 				score2 += 10;
 				scoreText2.text = "" + score2;
-				Destroy(hit1.transform.gameObject.GetComponent<Collider>());
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				Destroy(backHit.transform.gameObject.GetComponent<Collider>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
             }
-			else if (hit1.transform.tag == "gold")
+			else if (backHit.transform.tag == "gold")
 			{
 				treasure.Play();
 				score2 += 30;
 				scoreText2.text = "" + score2;
-				Destroy(hit1.transform.gameObject.GetComponent<Collider>());
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				Destroy(backHit.transform.gameObject.GetComponent<Collider>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
             }
-			else if (hit1.transform.tag == "stone")
+			else if (backHit.transform.tag == "stone")
 			{
-				MakeVisible(hit1.transform.gameObject.GetComponent<SpriteRenderer>());
+				MakeVisible(backHit.transform.gameObject.GetComponent<SpriteRenderer>());
 				return true;
 			}
-			else if (hit1.transform.name == "enemy")
+			else if (backHit.transform.name == "enemy")
 			{
 				Debug.Log("ENEMY 2");
 				return true;
@@ -1065,9 +1065,9 @@ public class mAshghal : MonoBehaviour
         char2.GetChild(0).GetComponent<TextMesh>().text = name;
         playerName2 = name;
     }
-    void GetMyTurn(int x)
+    void GetMyTurn(int turn)
     {
-        myTurn = x;
+        myTurn = turn;
      
     }
 
@@ -1186,9 +1186,9 @@ public class mAshghal : MonoBehaviour
                     string[] pos = dataArray["pos"].Split("&"[0]);
                     // float.Parse uses the current culture, so the sender and receiver must format
                     // decimals alike.
-                    Vector3 viPos = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), Camera.main.transform.position.z);
+                    Vector3 breakPos = new Vector3(float.Parse(pos[0]), float.Parse(pos[1]), Camera.main.transform.position.z);
 
-					BreakBlock(viPos);
+					BreakBlock(breakPos);
                 }
             }
         }
@@ -1290,10 +1290,10 @@ public class mAshghal : MonoBehaviour
             moveString = aiMovesR[Random.Range(0, aiMovesR.Length)];
         }
 
-        string[] px = moveString.Split("&"[0]);
+        string[] aiMoves = moveString.Split("&"[0]);
         for (int i = 0; i < 3; i++)
         {
-            p2Moves.Add(px[i]);
+            p2Moves.Add(aiMoves[i]);
         }
 
         StartCoroutine(StartMove2()); //player2 Move
