@@ -184,7 +184,7 @@ public class mapManager : MonoBehaviour {
 					gharDar.SetActive(true);
 					// Example: requiredTime 3600 and 600 seconds since use gives 3000 seconds
 					// left.
-					remainigSecAbr = (int)requiredTime - Convert.ToInt32(ConvertDateTimeToSeconds(System.DateTime.Now) - lastUseSeconds);
+					remainigSecAbr = requiredTime - Convert.ToInt32(ConvertDateTimeToSeconds(System.DateTime.Now) - lastUseSeconds);
 					EnableTimerAbr();
 				}
 			}
@@ -197,7 +197,7 @@ public class mapManager : MonoBehaviour {
 					unlockerChah.SetActive(true);
 					chahCollider.enabled = false;
 					chahDar.SetActive(true);
-					remainigSecChah = (int)requiredTime - Convert.ToInt32(ConvertDateTimeToSeconds(System.DateTime.Now) - lastUseSeconds);
+					remainigSecChah = requiredTime - Convert.ToInt32(ConvertDateTimeToSeconds(System.DateTime.Now) - lastUseSeconds);
 					EnableTimerChah();
 				}
 			}
@@ -248,19 +248,19 @@ public class mapManager : MonoBehaviour {
 
 
 			// Analytics step numbers continue from Step_06 in Start; values below 10 get a leading
-			// zero, so currentIntro 1 sends "Start:Step_07" and "NextStart:Step_08".
-			int deviceAnalytics = 6 + currentIntro;
-			int deviceAnalytics2 = 7 + currentIntro;
+			// zero, so currentIntro 1 sends "Start:Step_07" and "NewStart:Step_08".
+			int startStep = 6 + currentIntro;
+			int newStartStep = 7 + currentIntro;
 
-			if(deviceAnalytics < 10)
+			if(startStep < 10)
 			{
-				GameAnalytics.NewDesignEvent("Start:Step_0"+deviceAnalytics);
-				GameAnalytics.NewDesignEvent("NewStart:Step_0"+deviceAnalytics2);
+				GameAnalytics.NewDesignEvent("Start:Step_0"+startStep);
+				GameAnalytics.NewDesignEvent("NewStart:Step_0"+newStartStep);
 			}
 			else
 			{
-				GameAnalytics.NewDesignEvent("Start:Step_"+deviceAnalytics);
-				GameAnalytics.NewDesignEvent("NewStart:Step_"+deviceAnalytics2);
+				GameAnalytics.NewDesignEvent("Start:Step_"+startStep);
+				GameAnalytics.NewDesignEvent("NewStart:Step_"+newStartStep);
 			}
 
 		}
@@ -651,11 +651,11 @@ public class mapManager : MonoBehaviour {
 			{
 				if(response.Successful)
 				{
-					var gameObject = response.Body;
+					var game = response.Body;
 					// Increments a remote counter by read then save; two clients at once can both
 					// write the same value.
-					gameObject["count"] = int.Parse(gameObject["count"].ToString()) + 1;
-					gameObject.SaveInBackground(response2 =>
+					game["count"] = int.Parse(game["count"].ToString()) + 1;
+					game.SaveInBackground(response2 =>
 						{
 							if(response2.Successful)
 							{
