@@ -18,9 +18,9 @@ public class SideController : MonoBehaviour
     public bool isR, isL, isJumping1, isJumping2;
 
     /// <summary>
-    /// x2 holds last frame's x, so idle means no horizontal change since the previous frame.
+    /// lastX holds last frame's x, so idle means no horizontal change since the previous frame.
     /// </summary>
-    float x1, x2;
+    float currentX, lastX;
     public bool idle;
 
     // Use this for initialization
@@ -90,8 +90,8 @@ public class SideController : MonoBehaviour
 
     void Update()
     {
-        x1 = transform.localPosition.x;
-        if (x1 == x2)
+        currentX = transform.localPosition.x;
+        if (currentX == lastX)
         {
             idle = true;
         }
@@ -99,7 +99,7 @@ public class SideController : MonoBehaviour
         {
             idle = false;
         }
-        x2 = transform.localPosition.x;
+        lastX = transform.localPosition.x;
         
         Vector3 move = Vector3.zero;
 
