@@ -48,7 +48,7 @@ public class xpManager : MonoBehaviour
         if (level == 1)
         {
             xpText.text = "" + xpNow + " / " + levelReqXp2[0];
-            float ratio = (float)xpNow / levelReqXp2[0];
+            float ratio = xpNow / levelReqXp2[0];
             xpBar.sizeDelta = new Vector2(ratio * 300, 40);
         }
         else
@@ -60,7 +60,7 @@ public class xpManager : MonoBehaviour
             float XpNeededFrame = level - 1 < levelReqXp2.Length ? levelReqXp2[level-1]-levelReqXp2[level-2] : System.Math.Max(XpFrame, 1);
             xpText.text = "" +XpFrame + " / " + XpNeededFrame;
 
-            float ratio = (float)XpFrame /XpNeededFrame;
+            float ratio = XpFrame /XpNeededFrame;
             xpBar.sizeDelta = new Vector2(ratio * 300, 40);
         }
 
