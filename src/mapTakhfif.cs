@@ -11,7 +11,7 @@ public class mapTakhfif : MonoBehaviour
 	/// given only once per app run.
 	/// </summary>
 	static int clickedTimes;
-	int i = 1;
+	int nextAnim = 1;
 
 	bool clicked;
 
@@ -23,14 +23,14 @@ public class mapTakhfif : MonoBehaviour
 	{
 		if(!clicked)
 		{
-			GetComponent<Animator>().CrossFade("takhfif"+i,0);
-			GetComponent<AudioSource>().clip = audioClips[i-1];
+			GetComponent<Animator>().CrossFade("takhfif"+nextAnim,0);
+			GetComponent<AudioSource>().clip = audioClips[nextAnim-1];
 			GetComponent<AudioSource>().Play();
-			i++;
+			nextAnim++;
 
-			if(i > 3)
+			if(nextAnim > 3)
 			{
-				i = 1;
+				nextAnim = 1;
 			}
 
 			// Taps during the 1 second animation are ignored and not counted.
@@ -53,7 +53,7 @@ public class mapTakhfif : MonoBehaviour
 
 	void GiveCoin()
 	{
-		GameObject newCoin = (GameObject)Instantiate(coinPrefab, transform.position, Quaternion.identity);
+		GameObject newCoin = Instantiate(coinPrefab, transform.position, Quaternion.identity);
 
 		newCoin.GetComponent<Animator>().CrossFade("Get2",0);
 
