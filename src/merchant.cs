@@ -6,7 +6,7 @@ public class merchant : MonoBehaviour {
 
 	public AudioClip[] audioClips;
 
-	int i;
+	int nextClip;
 
 	void Start () 
 	{
@@ -17,12 +17,12 @@ public class merchant : MonoBehaviour {
 	{
 		GetComponent<Animator>().CrossFade("harfzadan3",0);
 		// Cycles four clips in order; audioClips needs at least four entries.
-		GetComponent<AudioSource>().clip = audioClips[i];
+		GetComponent<AudioSource>().clip = audioClips[nextClip];
 		GetComponent<AudioSource>().Play();
-		i++;
+		nextClip++;
 
-		if(i > 3)
-			i = 0;
+		if(nextClip > 3)
+			nextClip = 0;
 		
 		Invoke("Talk", Random.Range(5,8));
 	}
