@@ -2,26 +2,26 @@ using UnityEngine;
 
 public class enableTrigger : MonoBehaviour
 {
-    GameObject thisGameObject ;
+    GameObject child ;
     void Start ()
     {
         // Needs at least one child; that child shows only while the player is inside.
-        thisGameObject = transform.GetChild(0).gameObject;
-        thisGameObject.SetActive(false);
+        child = transform.GetChild(0).gameObject;
+        child.SetActive(false);
     }
 
     void OnTriggerEnter (Collider obj)
     {
         if(obj.tag == "Player")
         {
-            thisGameObject.SetActive(true);
+            child.SetActive(true);
         }
     }
     void OnTriggerExit (Collider obj)
     {
         if(obj.tag == "Player")
         {
-            thisGameObject.SetActive(false);
+            child.SetActive(false);
         }
     }
 }
