@@ -68,8 +68,8 @@ public class mapNpc : MonoBehaviour
 		anim = transform.GetChild(npcId).GetComponent<Animator>();
 
 		// Spawns in one of two x ranges, -61 to 20 or 45 to 105.
-		int rnd2 = Random.Range(1,3);
-		if(rnd2 == 1)
+		int spawnSide = Random.Range(1,3);
+		if(spawnSide == 1)
 		{
 			transform.position = new Vector3(Random.Range(-61,21),transform.position.y,transform.position.z);
 		}
