@@ -311,10 +311,10 @@ public class ghasrManager : MonoBehaviour
     {
         // Counted in UTC from 1 January of year 1, so daylight saving and leap days keep the count right.
         dateTimeToConvert = dateTimeToConvert.ToUniversalTime();
-        int minutes = 60;
-        int hours = 60 * minutes;
-        int days = 24 * hours;
-        double totalSecs = (dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * days + dateTimeToConvert.Hour * hours + dateTimeToConvert.Minute * minutes + dateTimeToConvert.Second;
+        int secondsInMinute = 60;
+        int secondsInHour = 60 * secondsInMinute;
+        int secondsInDay = 24 * secondsInHour;
+        double totalSecs = (dateTimeToConvert.Date - System.DateTime.MinValue).TotalDays * secondsInDay + dateTimeToConvert.Hour * secondsInHour + dateTimeToConvert.Minute * secondsInMinute + dateTimeToConvert.Second;
         return totalSecs;
     }
 
@@ -581,17 +581,17 @@ public class ghasrManager : MonoBehaviour
     public void Ratecafe()
     {
         PlayerPrefs.SetInt("rate", 1);
-        AndroidJavaObject i = new AndroidJavaObject("android.content.Intent");
+        AndroidJavaObject intent = new AndroidJavaObject("android.content.Intent");
         AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
         AndroidJavaClass intentClass = new AndroidJavaClass("android.content.Intent");
 
-        i.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_EDIT"));
-        i.Call<AndroidJavaObject>("setData", uriClass.CallStatic<AndroidJavaObject>("parse", "bazaar://details?id=com.GARNEFEN.DirinShahh"));
-        i.Call<AndroidJavaObject>("setPackage", "com.farsitel.bazaar");
+        intent.Call<AndroidJavaObject>("setAction", intentClass.GetStatic<string>("ACTION_EDIT"));
+        intent.Call<AndroidJavaObject>("setData", uriClass.CallStatic<AndroidJavaObject>("parse", "bazaar://details?id=com.GARNEFEN.DirinShahh"));
+        intent.Call<AndroidJavaObject>("setPackage", "com.farsitel.bazaar");
 
         AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
         AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jo.Call("startActivity", i);
+        jo.Call("startActivity", intent);
     }
 
     //NativeAdd Manager
