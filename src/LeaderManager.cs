@@ -436,28 +436,28 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
         yield return www;
         if(www.text.Length>4 && www.error == null)
         {
-            var J = www.text;
-            J.Replace("null",string.Empty);
-            var A = JSON.Parse(J);
-            if(int.Parse(A["code"])==1)
+            var reply = www.text;
+            reply.Replace("null",string.Empty);
+            var J = JSON.Parse(reply);
+            if(int.Parse(J["code"])==1)
             {
-                Debug.Log("getBoard Done:"+A["message"].ToString());
-                var SLib = A["data"]["scores"].Count;
+                Debug.Log("getBoard Done:"+J["message"].ToString());
+                var scoreCount = J["data"]["scores"].Count;
                 leaderInfo.Clear();
                 iconLoaded=0;
-                for(int i = 0 ; i<SLib; i++)
+                for(int i = 0 ; i<scoreCount; i++)
                 {
-                     var S = new leaderSlotsClass();
-                     S.index=i;
-                     S.userid=A["data"]["scores"][i]["userName"];
-                     S.score=A["data"]["scores"][i]["score"];
-                     S.gamerTag=A["data"]["scores"][i]["gamerTag"];
-                     S.profileURL=A["data"]["scores"][i]["profileImage"];
-                     if(S.userid!=null&&S.score!=null&&S.profileURL!=null&&S.profileURL.Length>4)
-                     {leaderInfo.Add(S);}
+                     var slot = new leaderSlotsClass();
+                     slot.index=i;
+                     slot.userid=J["data"]["scores"][i]["userName"];
+                     slot.score=J["data"]["scores"][i]["score"];
+                     slot.gamerTag=J["data"]["scores"][i]["gamerTag"];
+                     slot.profileURL=J["data"]["scores"][i]["profileImage"];
+                     if(slot.userid!=null&&slot.score!=null&&slot.profileURL!=null&&slot.profileURL.Length>4)
+                     {leaderInfo.Add(slot);}
                 }
-                txt_MyRank.text=A["data"]["myPlace"]["rank"]["rank"];
-                txt_MyScore.text=A["data"]["myPlace"]["score"];
+                txt_MyRank.text=J["data"]["myPlace"]["rank"]["rank"];
+                txt_MyScore.text=J["data"]["myPlace"]["score"];
 
                 if(leaderInfo.Count>0)
                 {
@@ -508,30 +508,30 @@ public GameObject registerWindow,submit_leaderWindow,leaderBoardWindow;
 
         loading.SetActive(false);
         txt_regMessage.text=string.Empty;
-        int lib = leaderInfo.Count;
-        scroll_content.sizeDelta = new Vector2(scroll_content.sizeDelta.x,25+(lib*100));
+        int slotCount = leaderInfo.Count;
+        scroll_content.sizeDelta = new Vector2(scroll_content.sizeDelta.x,25+(slotCount*100));
 
-        foreach(GameObject obj in leaderboardSlotList)
-        { if(obj)Destroy(obj); }leaderboardSlotList=new List<GameObject>();
-        int ci=0;
+        foreach(GameObject oldSlot in leaderboardSlotList)
+        { if(oldSlot)Destroy(oldSlot); }leaderboardSlotList=new List<GameObject>();
+        int row=0;
 
         foreach( leaderSlotsClass leaderClass in leaderInfo)
         {
             
-            GameObject obj = Instantiate(leaderboardSlot,scroll_content.transform.position,Quaternion.identity);
-                obj.SetActive(true);
-                obj.transform.SetParent(scroll_content.transform);
-                obj.transform.localScale=new Vector2(1,1);
-                obj.GetComponent<RectTransform>().anchoredPosition=new Vector2(0,-50-(ci*100));
-                Text[] texts = obj.GetComponentsInChildren<Text>();
+            GameObject slot = Instantiate(leaderboardSlot,scroll_content.transform.position,Quaternion.identity);
+                slot.SetActive(true);
+                slot.transform.SetParent(scroll_content.transform);
+                slot.transform.localScale=new Vector2(1,1);
+                slot.GetComponent<RectTransform>().anchoredPosition=new Vector2(0,-50-(row*100));
+                Text[] texts = slot.GetComponentsInChildren<Text>();
                 texts[0].text=leaderClass.score;
                 texts[1].text=leaderClass.userid;
                 texts[2].text=(leaderClass.index+1).ToString();
-                Image[] images = obj.GetComponentsInChildren<Image>();
+                Image[] images = slot.GetComponentsInChildren<Image>();
                 images[1].sprite=leaderClass.icon;
                 
-                ci++;
-            leaderboardSlotList.Add(obj);
+                row++;
+            leaderboardSlotList.Add(slot);
         }
 
     }
