@@ -182,11 +182,11 @@ public class api : MonoBehaviour
 
         if (www.text.Length > 4 && www.error == null)
         {
-            string str = www.text;
-            Debug.Log(str);
-            str.Replace("null", string.Empty);
+            string reply = www.text;
+            Debug.Log(reply);
+            reply.Replace("null", string.Empty);
 
-            JSONNode data = JSON.Parse(str);
+            JSONNode data = JSON.Parse(reply);
             if (int.Parse(data["code"]) == 1)
             {
                 Debug.Log("getBoard Done:" + data["message"].ToString());
