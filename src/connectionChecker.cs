@@ -23,10 +23,10 @@ public class connectionChecker : MonoBehaviour
 
     IEnumerator ConnectionChek()
     {
-        WWW url = new WWW("http://www.google.com/");
-        yield return url;
+        WWW www = new WWW("http://www.google.com/");
+        yield return www;
 
-        if (url.error == null)
+        if (www.error == null)
         {
             retryUI.SetActive(false);
 
