@@ -27,41 +27,41 @@ public class weeklyGame : MonoBehaviour {
         Debug.Log("CheckWeek");
         // The tick count in the query string makes each request URL unique so no cached copy is
         // returned.
-        WWW weekUrl = new WWW("http://storage.backtory.com/dirindirin/week.txt?time=" + System.DateTime.Now.Ticks);
+        WWW www = new WWW("http://storage.backtory.com/dirindirin/week.txt?time=" + System.DateTime.Now.Ticks);
 
-            yield return weekUrl;
-        if (weekUrl.error == null)
+            yield return www;
+        if (www.error == null)
         {
-            Debug.Log(weekUrl.text);
+            Debug.Log(www.text);
             // Expects at least four '&' fields: [1] is "1" when active, [2] the game id and [3]
             // the leaderboard id; fewer fields or a non-number throws.
-            string[] arr = weekUrl.text.Split(new string[] { "&" }, System.StringSplitOptions.None);
+            string[] fields = www.text.Split(new string[] { "&" }, System.StringSplitOptions.None);
 
-            if (int.Parse(arr[1]) == 1)
+            if (int.Parse(fields[1]) == 1)
             {
                 // Object is shown and touchable only when the event is active.
                 gameObject.GetComponent<SpriteRenderer>().enabled = true;
                 gameObject.GetComponent<BoxCollider>().enabled = true;
-                weekGameId = int.Parse(arr[2]);
-                weekLbId = arr[3];
+                weekGameId = int.Parse(fields[2]);
+                weekLbId = fields[3];
             }
         }else
         {
-            Debug.Log(weekUrl.error);
+            Debug.Log(www.error);
         }
     }
 
-    void OnTriggerEnter(Collider obj)
+    void OnTriggerEnter(Collider other)
     {
-           if (obj.tag == "Player")
+           if (other.tag == "Player")
            {
            
            }
     }
 
-    void OnTriggerExit(Collider obj)
+    void OnTriggerExit(Collider other)
     {
-           if (obj.tag == "Player")
+           if (other.tag == "Player")
            {
            
            }
