@@ -13,17 +13,17 @@ public class addUnlock : MonoBehaviour
     /// <summary>
     /// Shows the unlock button only while the player stands inside the trigger.
     /// </summary>
-    private void OnTriggerEnter(Collider obj)
+    private void OnTriggerEnter(Collider other)
     {
-        if (obj.tag == "Player")
+        if (other.tag == "Player")
         {
             button.SetActive(true);
         }
     }
 
-    private void OnTriggerExit(Collider obj)
+    private void OnTriggerExit(Collider other)
     {
-        if (obj.tag == "Player")
+        if (other.tag == "Player")
         {
             button.SetActive(false);
         }
