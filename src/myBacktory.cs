@@ -638,7 +638,7 @@ public class myBacktory : MonoBehaviour
             {
                 Debug.Log("GetCurrentScore Error: " + rankResponse.Code);
                 if (rankResponse.Code == 417)
-                    GameObject.Find("manager").SendMessage("RecieveCurrentScore", int.Parse("0"));
+                    GameObject.Find("manager").SendMessage("RecieveCurrentScore", 0);
             }
 
         });
@@ -804,9 +804,9 @@ public class myBacktory : MonoBehaviour
 
     string RandomString()
     {
-        int num = UnityEngine.Random.Range(15, 25);
+        int length = UnityEngine.Random.Range(15, 25);
         string letters = "";
-        for (int i = 0; i < num; i++)
+        for (int i = 0; i < length; i++)
         {
             letters += "abcdefghijklmnopqrstuvwxyz0123456789"[UnityEngine.Random.Range(0, "abcdefghijklmnopqrstuvwxyz0123456789".Length)];
         }
