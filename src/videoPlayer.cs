@@ -5,8 +5,8 @@ public class videoPlayer : MonoBehaviour
     void Start()
     {
         //Add VideoPlayer to the GameObject
-        GameObject GO = GameObject.Find("Main Camera");
-        VideoPlayer videoPlayer = GO.AddComponent<VideoPlayer>();
+        GameObject mainCamera = GameObject.Find("Main Camera");
+        VideoPlayer videoPlayer = mainCamera.AddComponent<VideoPlayer>();
 
         //VideoPlayer automatically targets the camera backplane when it is added
         //to a camera object, no need to change videoPlayer.targetCamera.
