@@ -25,7 +25,7 @@ public class mainManager : MonoBehaviour
     float videoFinishTime;
     float duration;
     public static bool appOpen;
-    private int c = 0;
+    private int closeCount = 0;
 
     void Start()
     {
@@ -100,8 +100,8 @@ GameAnalytics.NewDesignEvent ("NewStart:Step_01");
         Application.Quit();
     }
     public void ClosePage2(){
-        c = c + 1;
-        if (c == 5){
+        closeCount = closeCount + 1;
+        if (closeCount == 5){
             myText.SetActive(true);
         }    
     }
