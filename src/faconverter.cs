@@ -9,7 +9,6 @@ public class faconverter : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Converts once at Start; later text changes are not reshaped.
-		string Text_To_Draw = Fa.faConvert(txt.text);
-		txt.text = Text_To_Draw;
+		txt.text = Fa.faConvert(txt.text);
 	}
 }
