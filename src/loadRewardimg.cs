@@ -41,11 +41,9 @@ public class loadRewardimg : MonoBehaviour
         {
             Debug.Log("ok");
             Texture2D texture = www.texture;
-            Sprite sprite;
             // Pivot at the bottom left and 1 pixel per unit.
-            sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 1);
+            img.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0), 1);
          
-            img.sprite = sprite;
         }
         else
         {
