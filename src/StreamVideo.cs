@@ -133,7 +133,7 @@ public class StreamVideo : MonoBehaviour {
     }
 
     /// <summary>
-    /// The result is a rough count: years times 365 days, plus the day of year and the time of day.
+    /// The result counts the seconds since 1 January of year 1, in UTC.
     /// It is only meaningful for subtracting two values.
     /// </summary>
     public double ConvertDateTimeToSeconds(System.DateTime dateTimeToConvert)
