@@ -13,17 +13,17 @@ public class addUnlock : MonoBehaviour
     /// <summary>
     /// Shows the unlock button only while the player stands inside the trigger.
     /// </summary>
-    private void OnTriggerEnter(Collider other)
+    private void OnTriggerEnter(Collider obj)
     {
-        if (other.tag == "Player")
+        if (obj.tag == "Player")
         {
             button.SetActive(true);
         }
     }
 
-    private void OnTriggerExit(Collider other)
+    private void OnTriggerExit(Collider obj)
     {
-        if (other.tag == "Player")
+        if (obj.tag == "Player")
         {
             button.SetActive(false);
         }

@@ -51,17 +51,17 @@ public class weeklyGame : MonoBehaviour {
         }
     }
 
-    void OnTriggerEnter(Collider other)
+    void OnTriggerEnter(Collider obj)
     {
-           if (other.tag == "Player")
+           if (obj.tag == "Player")
            {
            
            }
     }
 
-    void OnTriggerExit(Collider other)
+    void OnTriggerExit(Collider obj)
     {
-           if (other.tag == "Player")
+           if (obj.tag == "Player")
            {
            
            }
